@@ -1,0 +1,15 @@
+using UnityEngine;
+
+public class DestroyPlatformPacket : SerializablePacket
+{
+
+    public Vector2 position;
+
+    /// <summary>
+    /// The position travels as JSON x and y floats, which name one board cell.
+    /// </summary>
+    public DestroyPlatformPacket(Vector2 vector)
+    {
+        this.position = vector;
+    }
+}

@@ -1,0 +1,12 @@
+public class PlayerQuitPacket : SerializablePacket
+{
+    public int player_id;
+
+    /// <summary>
+    /// The id goes out as a plain int; it is not checked here.
+    /// </summary>
+    public PlayerQuitPacket(int player_id)
+    {
+        this.player_id = player_id;
+    }
+}

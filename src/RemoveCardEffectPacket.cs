@@ -1,0 +1,14 @@
+using UnityEngine;
+
+public class RemoveCardEffectPacket : SerializablePacket
+{
+    public Vector2 position;
+
+    /// <summary>
+    /// The position travels as JSON x and y floats, which name one board cell.
+    /// </summary>
+    public RemoveCardEffectPacket(Vector2 position)
+    {
+        this.position = position;
+    }
+}
