@@ -1,0 +1,8 @@
+using UnityEngine;
+
+public class ActiveButtonHighlighter : MonoBehaviour
+{
+    public void HighlightButton(int index)
+    {
+    }
+}

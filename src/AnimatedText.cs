@@ -1,0 +1,10 @@
+using UnityEngine;
+
+public class AnimatedText : MonoBehaviour
+{
+    public Color color = Color.white;
+
+    public void setText(string text)
+    {
+    }
+}

@@ -1,0 +1,8 @@
+using UnityEngine;
+
+public class ButtonConnector : MonoBehaviour
+{
+    public void select(GameObject button)
+    {
+    }
+}

@@ -1,0 +1,22 @@
+using System;
+using UnityEngine;
+
+/// <summary>
+/// One card of the card list. Angles are direction bit masks, as UpdateUnitPacket.canMoveIn.
+/// </summary>
+[Serializable]
+public class Card
+{
+    public string CardName;
+    public CardType cardType;
+    public Sprite MonsterImage;
+    public int attack;
+    public int defense;
+    public int attackRange;
+    public int movementRange;
+    public byte attackAngles;
+    public byte movementAngles;
+    public string attackEffect;
+    public int trapModifier;
+    public int trapRange;
+}

@@ -1,0 +1,12 @@
+using UnityEngine;
+
+public class CardObject : MonoBehaviour
+{
+    public void UpdateDisplay()
+    {
+    }
+
+    public void updateElement(Card card)
+    {
+    }
+}

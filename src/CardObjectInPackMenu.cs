@@ -1,0 +1,8 @@
+using UnityEngine;
+
+public class CardObjectInPackMenu : MonoBehaviour
+{
+    public void updateElement(Deck.DeckCard card)
+    {
+    }
+}

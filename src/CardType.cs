@@ -1,0 +1,8 @@
+public enum CardType
+{
+    NORMAL,
+    MAGIC,
+    TRAP,
+    HERO,
+    MONSTER
+}

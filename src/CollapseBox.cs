@@ -1,0 +1,10 @@
+using UnityEngine;
+
+public class CollapseBox : MonoBehaviour
+{
+    public bool interactable = true;
+
+    public void SetCollapsed(bool collapsed)
+    {
+    }
+}
