@@ -7,6 +7,7 @@ using UnityEngine;
 [Serializable]
 public class Card
 {
+    public int id;
     public string CardName;
     public CardType cardType;
     public Sprite MonsterImage;

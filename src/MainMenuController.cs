@@ -325,7 +325,7 @@ public class MainMenuController : MonoBehaviour
 
     public void setUsername(InputField field)
     {
-        Userdata.current.username = field.text;
+        Userdata.current.setUsername(field.text);
         Userdata.current.Save();
     }
 

@@ -27,6 +27,26 @@ namespace Steamworks
         {
             throw new InvalidOperationException("Steamworks is not initialized.");
         }
+
+        // Without a running client there is no avatar: image handle 0.
+        public static int GetLargeFriendAvatar(CSteamID steamIDFriend)
+        {
+            return 0;
+        }
+    }
+
+    public static class SteamUtils
+    {
+        public static bool GetImageSize(int iImage, out uint pnWidth, out uint pnHeight)
+        {
+            pnWidth = pnHeight = 0;
+            return false;
+        }
+
+        public static bool GetImageRGBA(int iImage, byte[] pubDest, int nDestBufferSize)
+        {
+            return false;
+        }
     }
 }
 

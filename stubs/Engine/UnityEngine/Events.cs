@@ -31,7 +31,7 @@ namespace UnityEngine.Events
         MethodInfo Find(object[] args)
         {
             for (Type t = target.GetType(); t != null; t = t.BaseType)
-                foreach (MethodInfo m in t.GetMethods(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly))
+                foreach (MethodInfo m in t.GetMethods(BindingFlags.Instance | BindingFlags.Static | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly))
                 {
                     ParameterInfo[] ps = m.GetParameters();
                     if (m.Name != methodName || ps.Length != args.Length) continue;

@@ -193,6 +193,7 @@ namespace UnityEngine.UI
     public class CanvasScaler : MonoBehaviour
     {
         public Vector2 referenceResolution = new Vector2(800, 600);
+        public float scaleFactor = 1f;
     }
 
     public class GridLayoutGroup : MonoBehaviour
