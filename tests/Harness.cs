@@ -28,15 +28,18 @@ public static class Harness
     }
 
     /// <summary>A fresh working folder holding a copy of data/, then the scene loaded from its definition.</summary>
-    public static void Start(string scene = "menu")
+    public static void Start(string scene = "menu", bool sameFolder = false)
     {
         Runtime.Shutdown();
         Runtime.Step(0.02f);
         if (!registered) { Scenes.Register(); registered = true; }
         Runtime.LogHandler = s => { lock (Log) Log.Add(s); };
-        string dir = Path.Combine(Path.GetTempPath(), "game-test-" + Guid.NewGuid().ToString("N"));
-        Copy(Path.Combine(root, "data"), Path.Combine(dir, "data"));
-        Directory.SetCurrentDirectory(dir);
+        if (!sameFolder)
+        {
+            string dir = Path.Combine(Path.GetTempPath(), "game-test-" + Guid.NewGuid().ToString("N"));
+            Copy(Path.Combine(root, "data"), Path.Combine(dir, "data"));
+            Directory.SetCurrentDirectory(dir);
+        }
         Environment.SetEnvironmentVariable("GAME_SERVER_URL", server == null ? null : "http://127.0.0.1:" + server.webPort + "/mm/");
         SceneManager.LoadScene(scene);
         Frames(3);

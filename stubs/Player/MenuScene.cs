@@ -46,9 +46,11 @@ public static partial class MenuScene
         menu.searchIndicator.gameObject.SetActive(false);
         Button("Refresh", multiplayer, "Refresh", menu, "RefreshServerList");
         menu.multiplayerPanelLoadingIndicator = Text("LoadingServers", multiplayer, "Loading servers...").transform;
+        menu.multiplayerPanelLoadingIndicator.gameObject.SetActive(false);
         menu.serverlistPanel = Obj("Servers", multiplayer).transform;
         menu.serverStats = Text("ServerStats", multiplayer);
         menu.noServerFound = Text("NoServerFound", multiplayer, "No server found.").transform;
+        menu.noServerFound.gameObject.SetActive(false);
         Button("Host", multiplayer, "Host a game", menu, "toggleHostPanel");
         var host = Obj("HostPanel", multiplayer).transform;
         menu.host_panel = host;

@@ -10,8 +10,6 @@ public static class Program
 {
     public static int Main(string[] args)
     {
-        // The engine logs an exception thrown on another thread and carries on.
-        System.Runtime.ExceptionServices.ExceptionHandling.SetUnhandledExceptionHandler(e => { UnityEngine.Debug.LogException(e); return true; });
         Scenes.Register();
         SceneManager.LoadScene(args.Length > 0 ? args[0] : "menu");
 

@@ -189,10 +189,9 @@ public class ServerStandIn
                     Write("client " + id + " reconnects: key " + fields[0] + ", last packet " + fields[1]);
                 else
                 {
-                    // username, authid, [md5 password,] steamid
-                    string given = fields.Length >= 4 ? fields[2] : "";
+                    // username, authid, [md5 password,] steamid; a line without a password (the host) gets in
                     Write("client " + id + " joins: " + m.Replace('\t', ' '));
-                    if (password.Length > 0 && given != password)
+                    if (password.Length > 0 && fields.Length >= 4 && fields[2] != password)
                     {
                         Answer(c, "Wrong password");
                         Write("client " + id + " refused: wrong password");

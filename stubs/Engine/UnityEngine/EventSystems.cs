@@ -28,10 +28,7 @@ namespace UnityEngine.EventSystems
         public PointerEventData(EventSystem eventSystem) { this.eventSystem = eventSystem; }
     }
 
-    public struct RaycastResult
-    {
-        public GameObject gameObject;
-    }
+    public struct RaycastResult { }
 
     // Needs no scene object: nothing is drawn, so no UI lies under any point.
     public class EventSystem
