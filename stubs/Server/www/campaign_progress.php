@@ -1,0 +1,1 @@
+old_kingdom=1.1 1.2

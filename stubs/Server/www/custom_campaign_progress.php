@@ -1,0 +1,1 @@
+3=Cloud Tour=1.1
