@@ -72,7 +72,7 @@ public class CampaignData
     }
 
     public string CampaignName;
-    public Texture2D CampaignImage;
+    public Texture2D CampaignImage = new Texture2D(1, 1);
     public List<CampaignWorld> campaignWorlds = new List<CampaignWorld>();
     public List<CampaignMap> campaignMaps = new List<CampaignMap>();
 
@@ -81,13 +81,55 @@ public class CampaignData
         CampaignName = name;
     }
 
+    // The file's form: textures as base64 PNG.
+    [Serializable]
+    class Form
+    {
+        public string CampaignName;
+        public string CampaignImage;
+        public List<WorldForm> worlds;
+        public List<CampaignMap> campaignMaps;
+    }
+
+    [Serializable]
+    class WorldForm
+    {
+        public string WorldName;
+        public string heightMap;
+        public string colorMap;
+        public Vector3 nextButtonPos;
+        public Vector3 previousButtonPos;
+        public List<CampaignPoint> campaignPoints;
+        public List<DetailObject> detailObjects;
+    }
+
     public static CampaignData FromJSON(string json)
     {
-        return null;
+        Form form = JsonUtility.FromJson<Form>(json);
+        CampaignData data = new CampaignData(form.CampaignName) { CampaignImage = FromPng(form.CampaignImage), campaignMaps = form.campaignMaps };
+        foreach (WorldForm w in form.worlds)
+            data.campaignWorlds.Add(new CampaignWorld { WorldName = w.WorldName, heightMap = FromPng(w.heightMap), colorMap = FromPng(w.colorMap), nextButtonPos = w.nextButtonPos, previousButtonPos = w.previousButtonPos, campaignPoints = w.campaignPoints, detailObjects = w.detailObjects });
+        return data;
     }
 
     public string GetJSON(bool pretty)
     {
-        return null;
+        Form form = new Form { CampaignName = CampaignName, CampaignImage = Png(CampaignImage), worlds = new List<WorldForm>(), campaignMaps = campaignMaps };
+        foreach (CampaignWorld w in campaignWorlds)
+            form.worlds.Add(new WorldForm { WorldName = w.WorldName, heightMap = Png(w.heightMap), colorMap = Png(w.colorMap), nextButtonPos = w.nextButtonPos, previousButtonPos = w.previousButtonPos, campaignPoints = w.campaignPoints, detailObjects = w.detailObjects });
+        return new JSONObject(JsonUtility.ToJson(form)).Print(pretty);
+    }
+
+    static Texture2D FromPng(string png)
+    {
+        Texture2D texture = new Texture2D(1, 1);
+        texture.LoadImage(Convert.FromBase64String(png));
+        return texture;
+    }
+
+    // A world the editor added but never opened has no maps yet.
+    static string Png(Texture2D texture)
+    {
+        return texture == null ? "" : Convert.ToBase64String(texture.EncodeToPNG());
     }
 }

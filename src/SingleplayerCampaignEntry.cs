@@ -91,7 +91,7 @@ public class SingleplayerCampaignEntry : MonoBehaviour
     {
         string mapname = "";
         if(!is_code) {
-            filename = file.Substring(file.LastIndexOf("\\") + 1);
+            filename = file.Substring(file.LastIndexOfAny(new[] { '\\', '/' }) + 1);
             // Strips a nine-character suffix from the file name.
             filename = filename.Substring(0, filename.Length - 9);
             mapname = filename;

@@ -73,6 +73,7 @@ public class MenuTests
 
         Harness.Start();
         Harness.Run("click MainMenu/Multiplayer");
+        Assert.True(Harness.Until(() => Harness.Show("Servers").Contains("Locked Loopback")));
         MainMenuController.current.PasswordJoin("127.0.0.1", server.gamePort);
         Harness.Run("set PasswordPanel/Password wrong", "click PasswordPanel/Join");
         Assert.True(Harness.Until(() => Active("Canvas/Menu/Error")));

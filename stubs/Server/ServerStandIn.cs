@@ -194,8 +194,9 @@ public class ServerStandIn
                     if (password.Length > 0 && fields.Length >= 4 && fields[2] != password)
                     {
                         Answer(c, "Wrong password");
+                        // Kept open until the client closes it: the client still sends its DisconnectPacket.
                         Write("client " + id + " refused: wrong password");
-                        return;
+                        continue;
                     }
                     Answer(c, "ok");
                 }

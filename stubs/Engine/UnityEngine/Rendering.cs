@@ -29,12 +29,6 @@ namespace UnityEngine
         public int sortingLayerID;
         public int sortingOrder;
 
-        public Material[] sharedMaterials
-        {
-            get { return (Material[])shared.Clone(); }
-            set { shared = (Material[])value.Clone(); }
-        }
-
         public Material sharedMaterial
         {
             get { return shared.Length > 0 ? shared[0] : null; }
@@ -73,6 +67,27 @@ namespace UnityEngine
 
     public class MeshRenderer : Renderer { }
 
+    public class Mesh : Object
+    {
+        public Vector3[] vertices = new Vector3[0];
+        public Color[] colors = new Color[0];
+        public int[] triangles = new int[0];
+    }
+
+    public class MeshFilter : Component
+    {
+        public Mesh mesh;
+    }
+
+    public class LineRenderer : Renderer
+    {
+        Vector3[] points = new Vector3[0];
+
+        public int positionCount { get { return points.Length; } set { Array.Resize(ref points, value); } }
+        public void SetPosition(int index, Vector3 position) { points[index] = position; }
+        public Vector3 GetPosition(int index) { return points[index]; }
+    }
+
     public class SpriteRenderer : Renderer
     {
         public Sprite sprite;
@@ -86,6 +101,7 @@ namespace UnityEngine
         public Color backgroundColor = new Color32(49, 77, 121, 5);
         public CameraClearFlags clearFlags = CameraClearFlags.Skybox;
         public RenderTexture targetTexture;
+        public float fieldOfView = 60f;
 
         /// <summary>Draws no objects; only clears the target texture as clearFlags asks.</summary>
         public void Render()
