@@ -395,8 +395,11 @@ public class SingleplayerManager : MonoBehaviour
     public IEnumerator writeCustomCampaignProgress(string name, string progress)
     {
         string save_slot = campaignFile.ReadValue("mapping", name, "");
-        // Always saved locally first, then also uploaded when a slot is mapped.
+        // Always saved locally first, then also uploaded when a slot is mapped. A mapped campaign's
+        // progress is read from its cloud entry, so that entry is updated too.
         campaignFile.WriteValue("local", name, progress);
+        if (save_slot.Length > 0)
+            campaignFile.WriteValue("cloud", save_slot, progress);
         campaignFile.PerformFlush();
 
         if (save_slot.Length > 0)

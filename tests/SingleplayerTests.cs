@@ -184,7 +184,10 @@ public class SingleplayerTests
         Assert.True(Harness.Until(() => Scene() == "game"));
         Harness.Frames(5);
         server.SendLine("CustomCampaignCompletePacket {}");
+        server.SendLine("CustomCampaignCompletePacket {}");
         Assert.True(Harness.Until(() => Saw("POST /mm/update_cloud_save.php") == posts + 1));
+        Harness.Until(() => false, 0.3f);
+        Assert.Equal(posts + 1, Saw("POST /mm/update_cloud_save.php"));
         Assert.Contains("Cloud Tour=1.1 1.2\n", File.ReadAllText("campaign/progress.ini"));
     }
 
