@@ -637,7 +637,7 @@ public class MapEditorController : MonoBehaviour
                     platforms_field.AddField( platform.transform.position.x + "," + platform.transform.position.z,
                         platform.platformState.ToString() + (platform.isLeaderSpawn ? "\t1" : ""));
                     
-                    if (platform.platformState == PlatformState.B)
+                    if (platform.platformState == PlatformState.P1B)
                     {
                         hasFirstPlayer = true;
                         if (platform.isLeaderSpawn)
@@ -716,7 +716,7 @@ public class MapEditorController : MonoBehaviour
                 playercount++;
             }
 
-            // At least two distinct players must own base cells. For example, B and P3B alone
+            // At least two distinct players must own base cells. For example, P1B and P3B alone
             // count as two.
             if (playercount < 2)
             {
@@ -1480,9 +1480,9 @@ public class MapEditorController : MonoBehaviour
         {
             if (www.downloadHandler.text.StartsWith("done")) {
                 // For example, a reply of "done abc12" shows "ABC12".
-                shareCompleted.GetComponentInChildren<InputField>().text = www.downloadHandler.text.Substring(5).ToUpper();
+                shareCompleted.GetComponentInChildren<InputField>(true).text = www.downloadHandler.text.Substring(5).ToUpper();
             } else {
-                shareCompleted.GetComponentInChildren<InputField>().text = www.downloadHandler.text;
+                shareCompleted.GetComponentInChildren<InputField>(true).text = www.downloadHandler.text;
             }
             
         }
@@ -1676,7 +1676,7 @@ public class MapEditorController : MonoBehaviour
 
         mapSelect.options.Clear();
         mapSelect.options.Add(new Dropdown.OptionData(Translator.getMiscTranslation("default")));
-        foreach (string file in Directory.GetFiles(map_dir, "*.map", SearchOption.TopDirectoryOnly))
+        foreach (string file in Directory.Exists(map_dir) ? Directory.GetFiles(map_dir, "*.map", SearchOption.TopDirectoryOnly) : new string[0])
         {
             string mapname = file.Substring((map_dir + "/").Length);
             mapname = mapname.Substring(0, mapname.Length - 4);
@@ -1930,9 +1930,11 @@ public class MapEditorController : MonoBehaviour
         }
 
 
-        // Indices after the removed world shift down, while currentCampaignWorldIndex is left
-        // unchanged unless it pointed at the removed world.
+        // Indices after the removed world shift down, so currentCampaignWorldIndex follows them;
+        // world 0 deleted while shown is replaced by the world that moves into its place.
         campaignData.campaignWorlds.RemoveAt(index);
+        if (currentCampaignWorldIndex > index) currentCampaignWorldIndex--;
+        else if (currentCampaignWorldIndex == index) LoadWorld();
     }
 
     public void loadCampaign(string campaign, bool is_code = false)

@@ -1,7 +1,8 @@
 using UnityEngine;
 
 /// <summary>
-/// A level point of a campaign world in the map editor.
+/// A level point of a campaign world in the map editor: shows its level and monster and is joined
+/// by a line to the level before it.
 /// </summary>
 public class PrevieLevelButton : MonoBehaviour
 {
@@ -11,12 +12,41 @@ public class PrevieLevelButton : MonoBehaviour
     public string mapname = "";
     // Deck as "<cardId>x<amount>" entries separated by commas.
     public string cards = "";
+    public TextMesh levelText;
+    public TextMesh monsterText;
+    public LineRenderer line;
+
+    // Runs once the previous world's points are gone, so loaded points join the right ones.
+    void Start()
+    {
+        DoUpdate();
+    }
 
     public void DoUpdate()
     {
+        levelText.text = level;
+        monsterText.text = CardManager.current.all_cards.TryGetValue(display_card, out Card card) ? card.CardName : "";
+        // Its level may be the one another point follows.
+        foreach (PrevieLevelButton point in FindObjectsOfType<PrevieLevelButton>())
+            point.UpdateLineRenderer();
     }
 
+    /// <summary>
+    /// Level "w.n" is joined to "w.(n-1)"; a first level or a name without a number has no line.
+    /// </summary>
     public void UpdateLineRenderer()
     {
+        line.positionCount = 0;
+        int dot = level.LastIndexOf('.');
+        if (!int.TryParse(level.Substring(dot + 1), out int n))
+            return;
+        string before = level.Substring(0, dot + 1) + (n - 1);
+        foreach (PrevieLevelButton other in FindObjectsOfType<PrevieLevelButton>())
+            if (other.level == before)
+            {
+                line.positionCount = 2;
+                line.SetPosition(0, transform.position);
+                line.SetPosition(1, other.transform.position);
+            }
     }
 }

@@ -119,14 +119,12 @@ namespace UnityEngine
     public class Sprite : Object
     {
         public Texture2D texture { get; private set; }
-        public Rect rect { get; private set; }
-        /// <summary>In pixels from the rect's bottom-left corner.</summary>
-        public Vector2 pivot { get; private set; }
         public float pixelsPerUnit { get; private set; }
 
         public static Sprite Create(Texture2D texture, Rect rect, Vector2 pivot, float pixelsPerUnit = 100f)
         {
-            return new Sprite { texture = texture, rect = rect, pivot = new Vector2(pivot.x * rect.width, pivot.y * rect.height), pixelsPerUnit = pixelsPerUnit };
+            // Nothing draws, so the rect and pivot are not kept.
+            return new Sprite { texture = texture, pixelsPerUnit = pixelsPerUnit };
         }
     }
 
