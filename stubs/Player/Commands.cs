@@ -111,6 +111,7 @@ public class Commands
                 case Toggle t: parts.Add("[toggle " + (t.isOn ? "on" : "off") + "]"); break;
                 case Button b: parts.Add(b.interactable ? "[button]" : "[button disabled]"); break;
                 case Image i when i.sprite != null && i.enabled: parts.Add("(image " + i.sprite.name + ")"); break;
+                case SpriteRenderer r when r.sprite != null: parts.Add("(sprite " + r.sprite.name + ")"); break;
             }
         }
         return string.Join(" ", parts);
@@ -141,14 +142,19 @@ public class Commands
 
     void Set(string rest)
     {
-        int space = rest.LastIndexOf(' ');
-        string path = space < 0 ? rest : rest.Substring(0, space), value = space < 0 ? "" : rest.Substring(space + 1);
-        // An input field's text may hold spaces: the longest path that names an object wins.
-        var g = TryFind(path);
-        if (g == null || g.GetComponent<InputField>() == null)
-            for (int i = rest.IndexOf(' '); i > 0; i = rest.IndexOf(' ', i + 1))
-                if ((g = TryFind(rest.Substring(0, i)))?.GetComponent<InputField>() != null) { value = rest.Substring(i + 1); break; }
-        if (g == null) throw new ArgumentException("no active object at " + path);
+        // The value may hold spaces: the shortest leading part that names an object taking a value is the path.
+        GameObject g = null;
+        string value = "";
+        for (int i = rest.IndexOf(' '); i > 0 && g == null; i = rest.IndexOf(' ', i + 1))
+        {
+            var found = TryFind(rest.Substring(0, i));
+            if (found != null && ((Component)found.GetComponent<InputField>() ?? (Component)found.GetComponent<Slider>() ?? (Component)found.GetComponent<Toggle>() ?? found.GetComponent<Dropdown>()) != null)
+            {
+                g = found;
+                value = rest.Substring(i + 1);
+            }
+        }
+        if (g == null) g = Find(rest);
         if (g.GetComponent<InputField>() is InputField field)
         {
             field.Select();

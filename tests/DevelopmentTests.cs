@@ -1,0 +1,69 @@
+using System.IO;
+using System.Linq;
+using UnityEngine;
+using Xunit;
+
+// The development preview's jobs, run from its scene definition as the player runs them.
+public class DevelopmentTests
+{
+    static void Open()
+    {
+        Harness.Start();
+        Directory.CreateDirectory("custom/heroes");
+        var tex = new Texture2D(8, 4);
+        File.WriteAllBytes("custom/heroes/red.png", tex.EncodeToPNG());
+        Harness.Run("key Backslash");
+        Harness.Frames(2);
+    }
+
+    static Transform Preview() { return GameObject.Find("Preview").transform; }
+
+    [Fact]
+    public void StartListsEffectsCardsAndCustomImages()
+    {
+        Open();
+        string shown = Harness.Show("Canvas");
+        Assert.Contains("[dropdown 0: None | SLASH | FIRE]", shown);
+        Assert.Contains("[dropdown 0: None | Knight Commander | Goblin Scout | Fire Drake", shown);
+        Assert.Contains("[dropdown 0: None | heroes/red.png]", shown);
+    }
+
+    [Fact]
+    public void AnEffectRepeatsTurnedByTheRotationSteps()
+    {
+        Open();
+        Harness.Run("set Rotation 2", "set AttackEffects FIRE");
+        var first = Assert.Single(Preview().Cast<Transform>());
+        Assert.Equal(90f, first.eulerAngles.y, 3);
+        Assert.Equal(90f, first.GetComponentInChildren<ParticleSystem>().startRotation);
+        Assert.Equal(2f, first.GetComponent<DestroyAfter>().time_to_destroy);
+        Harness.Run("wait 2.1");
+        var second = Assert.Single(Preview().Cast<Transform>());
+        Assert.NotSame(first, second);
+        Harness.Run("set Rotation 1", "set AttackEffects SLASH", "wait 0.1");
+        Assert.Equal(45f, Assert.Single(Preview().Cast<Transform>()).eulerAngles.y, 3);
+    }
+
+    [Fact]
+    public void AMonsterShowsItsCardImageAndItsPixelsPerUnit()
+    {
+        Open();
+        Harness.Run("set Monsters Fire Drake");
+        var sprite = Preview().GetComponentInChildren<SpriteRenderer>().sprite;
+        Assert.Same(CardManager.current.all_cards[2].MonsterImage, sprite);
+        Assert.Contains("[slider " + sprite.pixelsPerUnit + "]", Harness.Show("Canvas/Size"));
+    }
+
+    [Fact]
+    public void ACustomImageFollowsTheSizeSlider()
+    {
+        Open();
+        Harness.Run("set Size 50");
+        Assert.Empty(Preview().Cast<Transform>());
+        Harness.Run("set CustomImages heroes/red.png");
+        var renderer = Preview().GetComponentInChildren<SpriteRenderer>();
+        Assert.Equal((8, 4, 50f), (renderer.sprite.texture.width, renderer.sprite.texture.height, renderer.sprite.pixelsPerUnit));
+        Harness.Run("set Size 200");
+        Assert.Equal(200f, renderer.sprite.pixelsPerUnit);
+    }
+}
