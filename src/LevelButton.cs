@@ -22,15 +22,20 @@ public class LevelButton : MonoBehaviour, IPointerClickHandler
     }
 
     /// <summary>
-    /// Level "w.n" is joined to "w.(n-1)"; a first level or a name without a number has no line.
+    /// Level "w.n" follows "w.(n-1)"; a first level or a name without a number follows none (null).
     /// </summary>
+    public static string PreviousLevel(string level)
+    {
+        int dot = level.LastIndexOf('.');
+        if (!int.TryParse(level.Substring(dot + 1), out int n) || n <= 1)
+            return null;
+        return level.Substring(0, dot + 1) + (n - 1);
+    }
+
     public void UpdateLineRenderer()
     {
         line.positionCount = 0;
-        int dot = level.LastIndexOf('.');
-        if (!int.TryParse(level.Substring(dot + 1), out int n))
-            return;
-        string before = level.Substring(0, dot + 1) + (n - 1);
+        string before = PreviousLevel(level);
         foreach (LevelButton other in FindObjectsOfType<LevelButton>())
             if (other.level == before)
             {

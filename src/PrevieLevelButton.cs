@@ -32,15 +32,12 @@ public class PrevieLevelButton : MonoBehaviour
     }
 
     /// <summary>
-    /// Level "w.n" is joined to "w.(n-1)"; a first level or a name without a number has no line.
+    /// Draws the line to the level this one follows, by the rule of LevelButton.PreviousLevel.
     /// </summary>
     public void UpdateLineRenderer()
     {
         line.positionCount = 0;
-        int dot = level.LastIndexOf('.');
-        if (!int.TryParse(level.Substring(dot + 1), out int n))
-            return;
-        string before = level.Substring(0, dot + 1) + (n - 1);
+        string before = LevelButton.PreviousLevel(level);
         foreach (PrevieLevelButton other in FindObjectsOfType<PrevieLevelButton>())
             if (other.level == before)
             {
