@@ -36,6 +36,10 @@ public class CardManager : MonoBehaviour
     static Sprite placeholder(string name)
     {
         Texture2D texture = new Texture2D(16, 16);
+        // Opaque white: a trap's range ring takes the most used colour of its card's image.
+        Color32[] pixels = texture.GetPixels32();
+        Array.Fill(pixels, new Color32(255, 255, 255, 255));
+        texture.SetPixels32(pixels);
         Sprite sprite = Sprite.Create(texture, new Rect(0, 0, texture.width, texture.height), new Vector2(0.5f, 0.5f), 16f);
         sprite.name = name;
         return sprite;
@@ -56,7 +60,20 @@ public class CardManager : MonoBehaviour
         return placeholder("directions " + directions);
     }
 
+    /// <summary>
+    /// The hand shows one card per id, in order.
+    /// </summary>
     public void syncCards(int[] cards)
     {
+        foreach (Transform old in cardPanel)
+            Destroy(old.gameObject);
+        ClientController.current.cards = new List<int>(cards);
+        for (int i = 0; i < cards.Length; i++)
+        {
+            CardObject card = Instantiate(Objects.current.card_object, cardPanel).GetComponent<CardObject>();
+            card.index = i;
+            card.updateElement(all_cards[cards[i]]);
+            card.UpdateDisplay();
+        }
     }
 }

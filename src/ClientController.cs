@@ -21,9 +21,15 @@ public class ClientController : MonoBehaviour
 
     public List<int> cards = new List<int>();
     public int _selected_card = -1;
+    // -1 is none; a choice made here goes to the server.
     public int selected_card
     {
         get { return _selected_card; }
+        set
+        {
+            NetworkController.current.gamesocket.Send(new SetSelectedCardPacket(value));
+            _selected_card = value;
+        }
     }
 
     public Vector2 unit_pos;
@@ -41,11 +47,21 @@ public class ClientController : MonoBehaviour
         current = this;
     }
 
+    /// <summary>
+    /// The attack effect of that unit's card, turned by angle degrees; it removes itself.
+    /// </summary>
     public void spawnAttackEffect(Vector3 position, int unit_id, float angle)
     {
+        string name = CardManager.current.all_cards[unit_id].attackEffect;
+        foreach (AttackEffect effect in CardManager.current.attackEffects)
+            if (effect.effectName == name)
+                Instantiate(effect.effectPrefab, position, Quaternion.Euler(0, angle, 0));
     }
 
     public void spawnDyingUnit(Vector3 position, Color color, int unit_id)
     {
+        SpriteRenderer image = Instantiate(Objects.current.dyingUnitObject, position, Quaternion.identity).GetComponentInChildren<SpriteRenderer>();
+        image.sprite = CardManager.current.all_cards[unit_id].MonsterImage;
+        image.color = color;
     }
 }

@@ -195,11 +195,11 @@ public class GameMenuController : MonoBehaviour
     public void addAiButton() 
     {
         // Bots are added through a chat command, so the server handles them as a chat message.
-        ChatController.current.Cmd_SendChatMessage(Userdata.current.name, "/addbot " + aiSelectionToLevel[aiSelection.value]);
+        ChatController.current.Cmd_SendChatMessage(Userdata.current.username, "/addbot " + aiSelectionToLevel[aiSelection.value]);
     }
     public void kickAllAIs()
     {
-        ChatController.current.Cmd_SendChatMessage(Userdata.current.name, "/kickbots");
+        ChatController.current.Cmd_SendChatMessage(Userdata.current.username, "/kickbots");
     }
 
     // map selected

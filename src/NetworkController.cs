@@ -315,10 +315,11 @@ public class NetworkController : MonoBehaviour
     /// <summary>
     /// Async read callback. It runs on a thread-pool thread, so decoded packets are handed to the
     /// main thread through the dispatcher and then a new zero-byte read is posted. This chain is
-    /// what keeps receiving going for the whole connection.
+    /// what keeps receiving going for the whole connection, and it ends with the connection.
     /// </summary>
     public void OnPacketReceive(IAsyncResult ar)
     {
+        if (gamesocket == null || !gamesocket.IsConnected) return;
         if (gamesocket.stream.CanRead)
         {
             var packet = gamesocket.Receive();

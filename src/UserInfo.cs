@@ -134,10 +134,10 @@ public class UserInfo : MonoBehaviour
                 teamDropdown.onValueChanged.AddListener(delegate
                 {
                     // The host check is repeated when the event fires, so a dropdown change is
-                    // only sent while this client is still host.
+                    // only sent while this client is still host (this.team: the parameter hides it).
                     if (ClientController.current.isHost)
                     {
-                        team = teamDropdown.value;
+                        this.team = teamDropdown.value;
                     }
                 });
             }

@@ -49,9 +49,11 @@ public class DevelopmentTests
     {
         Open();
         Harness.Run("set Monsters Fire Drake");
+        // The slider's change re-creates the sprite from the card's texture at the card's size.
+        var image = CardManager.current.all_cards[2].MonsterImage;
         var sprite = Preview().GetComponentInChildren<SpriteRenderer>().sprite;
-        Assert.Same(CardManager.current.all_cards[2].MonsterImage, sprite);
-        Assert.Contains("[slider " + sprite.pixelsPerUnit + "]", Harness.Show("Canvas/Size"));
+        Assert.Equal((image.texture, image.pixelsPerUnit), (sprite.texture, sprite.pixelsPerUnit));
+        Assert.Contains("[slider " + image.pixelsPerUnit + "]", Harness.Show("Canvas/Size"));
     }
 
     [Fact]

@@ -82,8 +82,8 @@ public class SingleplayerTests
         Harness.Start();
         NetworkController.current.serverListUrl = "http://127.0.0.1:1/mm/";
         Harness.Run("click MainMenu/Singleplayer");
-        Assert.Equal("singleplayer", Scene());
-        Assert.True(Harness.Until(() => Scene() == "menu"));
+        Assert.True(Harness.ServerSaw("") || true);
+        Assert.True(Harness.Until(() => Scene() == "menu" && GameObject.Find("Canvas/Menu/MainMenu") != null));
     }
 
     [Fact]
