@@ -56,9 +56,10 @@ public class Commands
         string[] parts = path.Trim('/').Split('/');
         var roots = Runtime.Roots.Where(r => r.activeInHierarchy).ToList();
         var found = Walk(roots, parts);
+        // Otherwise the path starts among the siblings of any active object of its first name.
         if (found == null)
             foreach (var g in Runtime.LiveObjects.Where(o => o.activeInHierarchy && Matches(o, parts[0])))
-                if ((found = Walk(new List<GameObject> { g }, parts)) != null) break;
+                if ((found = Walk(g.transform.parent == null ? roots : g.transform.parent.Cast<Transform>().Select(t => t.gameObject).ToList(), parts)) != null) break;
         if (found == null) throw new ArgumentException("no active object at " + path);
         return found;
     }
@@ -155,6 +156,7 @@ public class Commands
             }
         }
         if (g == null) g = Find(rest);
+        if (g.GetComponent<Selectable>() is Selectable s && !s.interactable) { Out.WriteLine(g.name + " is not interactable"); return; }
         if (g.GetComponent<InputField>() is InputField field)
         {
             field.Select();
@@ -190,11 +192,11 @@ public class Commands
         var target = Runtime.LiveObjects.Where(g => g.activeInHierarchy).SelectMany(g => g.GetComponents<MonoBehaviour>())
             .FirstOrDefault(b => b.GetType().Name == tm[0]) ?? throw new ArgumentException("no active " + tm[0]);
         var method = target.GetType().GetMethods(BindingFlags.Instance | BindingFlags.Public)
-            .FirstOrDefault(m => m.Name == tm[1] && m.GetParameters().Length == a.Length - 1)
+            .FirstOrDefault(m => m.Name == tm[1] && m.GetParameters().Length >= a.Length - 1 && m.GetParameters().Count(p => !p.IsOptional) <= a.Length - 1)
             ?? throw new ArgumentException(tm[0] + " has no public " + tm[1] + " taking " + (a.Length - 1) + " arguments");
         var ps = method.GetParameters();
         var values = new object[ps.Length];
-        for (int i = 0; i < ps.Length; i++) values[i] = Convert(a[i + 1], ps[i].ParameterType);
+        for (int i = 0; i < ps.Length; i++) values[i] = i + 1 < a.Length ? Convert(a[i + 1], ps[i].ParameterType) : ps[i].DefaultValue;
         var result = method.Invoke(target, values);
         if (result is System.Collections.IEnumerator e) target.StartCoroutine(e);
     }

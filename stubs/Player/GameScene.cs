@@ -209,7 +209,7 @@ public static class GameScene
         menu.received_coins_display = Text("Coins", Obj("CoinReward", end).transform);
         var pack = Obj("PackReward", end, false).transform;
         menu.received_pack_loading = Text("Loading", pack, "Loading pack...").transform;
-        menu.received_pack_display = Pack(Obj("Pack", pack));
+        menu.received_pack_display = MenuScene.Pack(Obj("Pack", pack));
         menu.received_pack_text = Text("Text", pack);
         menu.expText = Text("Text", Obj("Exp", end, false).transform);
 
@@ -233,11 +233,9 @@ public static class GameScene
         menu.unlockScreen = Obj("Unlock", canvas, false).transform;
         var sound = Obj<AudioSource>("RevealSound", menu.unlockScreen);
         menu.packUnlock = Obj<CardReveal>("PackReveal", menu.unlockScreen);
-        Pack(Obj("Pack", menu.packUnlock.transform));
+        MenuScene.Pack(Obj("Pack", menu.packUnlock.transform));
         menu.cardUnlock = Obj<CardReveal>("CardReveal", menu.unlockScreen);
-        var card = Obj<CardObjectInPackMenu>("Card", menu.cardUnlock.transform);
-        card.cardName = Text("Name", card.transform);
-        card.cardImage = Image("Image", card.transform);
+        MenuScene.Card(Obj("Card", menu.cardUnlock.transform));
         foreach (var reveal in new[] { menu.packUnlock, menu.cardUnlock })
         {
             reveal.back = Image("Back", reveal.transform, Blank("card back")).gameObject;
@@ -245,16 +243,6 @@ public static class GameScene
         }
         menu.showUnlockButton = Button("Reveal", menu.unlockScreen, "Reveal", menu, "openUnlocks");
         menu.closeUnlockButton = Button("Close", menu.unlockScreen, "Close", menu, "closeUnlockScreen");
-    }
-
-    static CardPack Pack(GameObject g)
-    {
-        var pack = g.AddComponent<CardPack>();
-        pack.packname = Text("Name", g.transform);
-        pack.picture = Image("Image", g.transform);
-        pack.priceText = Text("Price", g.transform);
-        pack.amountText = Text("Amount", g.transform);
-        return pack;
     }
 
     static CardObject CardView(string name)

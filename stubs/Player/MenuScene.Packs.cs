@@ -43,7 +43,7 @@ public static partial class MenuScene
         Button("Close", reveal, "Close", packs, "closePackOpening");
     }
 
-    static CardPack Pack(GameObject g)
+    internal static CardPack Pack(GameObject g)
     {
         var p = g.AddComponent<CardPack>();
         p.packname = Text("Name", g.transform);
@@ -53,7 +53,7 @@ public static partial class MenuScene
         return p;
     }
 
-    static CardObjectInPackMenu Card(GameObject g)
+    internal static CardObjectInPackMenu Card(GameObject g)
     {
         var c = g.AddComponent<CardObjectInPackMenu>();
         c.cardName = Text("Name", g.transform);
