@@ -1,5 +1,8 @@
 using UnityEngine;
 
+/// <summary>
+/// The game camera's rig; the minimap turns with it.
+/// </summary>
 public class CameraController : MonoBehaviour
 {
 }

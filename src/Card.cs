@@ -2,7 +2,7 @@ using System;
 using UnityEngine;
 
 /// <summary>
-/// One card of the card list. Angles are direction bit masks, as UpdateUnitPacket.canMoveIn.
+/// One card of the card list (data/cards.json). Angles are direction bit masks: bit n is n x 45 degrees clockwise from +z.
 /// </summary>
 [Serializable]
 public class Card
