@@ -909,6 +909,7 @@ public class NetworkController : MonoBehaviour
                             }
 
                             bool firstEntry = true;
+                            Button storedDeck = null;
                             foreach (var deck in packet.decks)
                             {
                                 // A negative hero card id falls back to card 0 for the preview
@@ -936,10 +937,13 @@ public class NetworkController : MonoBehaviour
                                 });
                                 // Clicking the stored deck once restores the last choice. An index
                                 // of 0 or less never auto-selects, and the first deck's name is
-                                // shown instead.
+                                // shown instead. The click closes the list, so it comes after every
+                                // entry is filled.
                                 if (Userdata.current.lastDeckIndex > 0 && Userdata.current.lastDeckIndex == deck.id)
-                                    entry.GetComponentInChildren<Button>().onClick.Invoke();
+                                    storedDeck = entry.GetComponentInChildren<Button>();
                             }
+                            if (storedDeck != null)
+                                storedDeck.onClick.Invoke();
                         }
                         break;
                     case "BossHealthPacket":

@@ -11,8 +11,9 @@ public class PlayerUnit : MonoBehaviour
     public int owning_player;
     public bool mainUnit;
     public int health;
-    // Turns until the unit may move again; 0 is now.
-    public byte canMoveIn;
+    // Turns until the unit may move again; 0 is now. A change refreshes the moveable marks.
+    public byte canMoveIn { get { return _canMoveIn; } set { _canMoveIn = value; MapController.current.generateMap(); } }
+    byte _canMoveIn;
     public List<Vector2> already_attacked = new List<Vector2>();
 
     Card card;

@@ -134,8 +134,9 @@ public class UserInfo : MonoBehaviour
                 teamDropdown.onValueChanged.AddListener(delegate
                 {
                     // The host check is repeated when the event fires, so a dropdown change is
-                    // only sent while this client is still host (this.team: the parameter hides it).
-                    if (ClientController.current.isHost)
+                    // only sent while this client is still host (this.team: the parameter hides it);
+                    // a team the server set (updateTeam) equals _team and is not sent back.
+                    if (ClientController.current.isHost && teamDropdown.value != _team)
                     {
                         this.team = teamDropdown.value;
                     }

@@ -74,6 +74,7 @@ public class LobbyTests
         Send(server, "TeamChangePacket {\"playerId\":1,\"team\":2}", () => alice.teamDropdown.value == 2);
         Send(server, "UpdatePlayerNumPacket {\"playerId\":1,\"playerNum\":3}", () => ClientController.current.player_num == 3);
         Assert.Equal((2, MapManager.current.team_colors[3]), (ClientController.current.myTeam, alice.teamColor.colors.normalColor));
+        Assert.False(Harness.ServerSaw("TeamChangePacket {\"playerId\":1"));
 
         Send(server, "UpdateHostPacket {\"isHost\":false}", () => !Harness.Show("Canvas/Lobby").Contains("Start"));
         Send(server, "PlayerJoinedPacket " + Client(3, "Carol", 2), () => GameMenuController.userInfos.Length == 3);
@@ -120,10 +121,13 @@ public class LobbyTests
         Send(server, "DisconnectPacket {}", () => GameMenuController.current == null);
         NetworkController.current.JoinServer("127.0.0.1", server.gamePort);
         Assert.True(Harness.Until(() => GameMenuController.current != null));
-        Send(server, decks, () => Seen("SelectDeckPacket {\"deckId\":7}") == 2);
+        // The remembered deck comes first this time: the entries after it still fill.
+        Send(server, "DeckListPacket {\"decks\":[{\"id\":7,\"deckName\":\"Stone\",\"heroCard\":-1,\"cardCount\":18},{\"id\":4,\"deckName\":\"Fire\",\"heroCard\":2,\"cardCount\":20}]}", () => Seen("SelectDeckPacket {\"deckId\":7}") == 2);
         Harness.Frames(2);
         Assert.Contains("\"Stone\"", Harness.Show("Canvas/Lobby/Deck/SelectedDeck"));
         Assert.DoesNotContain("DeckWindow", Harness.Show("Canvas"));
+        GameMenuController.current.openDeckSelection();
+        Assert.Contains("Name  \"Fire\"", Harness.Show("Decks/DeckEntry(Clone)#2"));
     }
 
     [Fact]

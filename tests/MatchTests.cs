@@ -206,6 +206,7 @@ public class MatchTests
         Assert.Empty(Object.FindObjectsOfType<TargetPointer>());
 
         Send(server, "UpdateUnitPacket {\"position\":" + Pos(-3, -3) + ",\"canMoveIn\":1}", () => scout.canMoveIn == 1);
+        Assert.DoesNotContain("Moveable", Harness.Show("Goblin Scout"));
         Harness.Run("mouse -3 -3 left");
         Assert.Empty(Object.FindObjectsOfType<TargetPointer>());
         Send(server, "PhaseChangePacket {\"phase\":3}", () => GameMenuController.current.currentPlayerPhase == Phases.ATTACK_PHASE);

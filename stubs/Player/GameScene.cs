@@ -24,7 +24,7 @@ public static class GameScene
         var platform = Prefab<Platform>("Platform");
         platform.gameObject.AddComponent<MeshRenderer>().sharedMaterial = map.dirtMaterial;
         platform.gameObject.AddComponent<BoxCollider>();
-        Obj<SpriteRenderer>("Flag", platform.transform).transform.localPosition = new Vector3(0, 0.5f, 0);
+        Obj<SpriteRenderer>("Flag", platform.transform);
         map.platformPrefab = platform.gameObject;
         mapController.summonPlate = Prefab("SummonPlate");
         mapController.moveableMarker = Prefab<UnitSelectionMarker>("Moveable").gameObject;
@@ -34,7 +34,6 @@ public static class GameScene
         Pieces(objects);
 
         var canvas = Obj<CanvasScaler>("Canvas");
-        canvas.referenceResolution = new Vector2(1280, 720);
         var menu = canvas.gameObject.AddComponent<GameMenuController>();
         canvas.gameObject.AddComponent<ChatController>();
 
