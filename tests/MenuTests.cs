@@ -35,6 +35,9 @@ public class MenuTests
         shown = Harness.Show("Servers");
         Assert.Contains("Loopback Arena", shown);
         Assert.DoesNotContain("Empty Loopback", shown);
+        // Hidden entries are matched again: their ServerEntry is found although the entry is inactive.
+        Harness.Run("set Multiplayer/Filter loop");
+        Assert.Contains("Empty Loopback", Harness.Show("Servers"));
         Harness.Run("wait 0.6");
         Assert.False(Active("Searching"));
     }

@@ -7,7 +7,7 @@ using Newtonsoft.Json;
 
 public class JSONObject
 {
-    public enum Type { NULL, STRING, NUMBER, OBJECT, ARRAY, BOOL, BAKED }
+    public enum Type { NULL, STRING, NUMBER, OBJECT, ARRAY, BOOL }
 
     public Type type = Type.NULL;
     public List<JSONObject> list = new List<JSONObject>();

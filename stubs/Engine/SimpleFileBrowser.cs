@@ -6,29 +6,25 @@ namespace SimpleFileBrowser
 {
     public static class FileBrowser
     {
-        public enum PickMode { Files, Folders, FilesAndFolders }
+        public enum PickMode { Files }
 
         public delegate void OnSuccess(string[] paths);
         public delegate void OnCancel();
 
         public class Filter
         {
-            public string name;
             public string[] extensions;
 
             public Filter(string name, params string[] extensions)
             {
-                this.name = name;
                 this.extensions = extensions;
             }
         }
 
         public static bool IsOpen;
-        public static string Title;
 
         static bool showAllFiles = true;
         static Filter[] filters = new Filter[0];
-        static PickMode pickMode;
         static OnSuccess onSuccess;
         static OnCancel onCancel;
 
@@ -42,18 +38,15 @@ namespace SimpleFileBrowser
         {
             FileBrowser.onSuccess = onSuccess;
             FileBrowser.onCancel = onCancel;
-            FileBrowser.pickMode = pickMode;
-            Title = title;
             IsOpen = true;
         }
 
         // The player's pick: false (dialog stays open) when the path is not something the dialog offers.
         public static bool Choose(string path)
         {
-            bool isFile = File.Exists(path), isFolder = Directory.Exists(path);
-            if (!IsOpen || (pickMode == PickMode.Files && !isFile) || (pickMode == PickMode.Folders && !isFolder) || (!isFile && !isFolder))
+            if (!IsOpen || !File.Exists(path))
                 return false;
-            if (isFile && !showAllFiles && !Array.Exists(filters, filter => Array.Exists(filter.extensions,
+            if (!showAllFiles && !Array.Exists(filters, filter => Array.Exists(filter.extensions,
                     extension => path.EndsWith(extension, StringComparison.OrdinalIgnoreCase))))
                 return false;
             IsOpen = false;

@@ -30,7 +30,6 @@ namespace UnityEngine
         public static T Instantiate<T>(T original) where T : Object { return Runtime.Instantiate(original, null, null, null); }
         public static T Instantiate<T>(T original, Transform parent) where T : Object { return Runtime.Instantiate(original, parent, null, null); }
         public static T Instantiate<T>(T original, Vector3 position, Quaternion rotation) where T : Object { return Runtime.Instantiate(original, null, position, rotation); }
-        public static T Instantiate<T>(T original, Vector3 position, Quaternion rotation, Transform parent) where T : Object { return Runtime.Instantiate(original, parent, position, rotation); }
 
         public static T FindObjectOfType<T>() where T : Object { return FindObjectsOfType<T>().FirstOrDefault(); }
         public static T[] FindObjectsOfType<T>() where T : Object
@@ -49,7 +48,6 @@ namespace UnityEngine
         [NonSerialized] internal bool liveRoot;
         [NonSerialized] internal bool dontDestroy;
         public string tag = "Untagged";
-        public int layer;
 
         public GameObject() : this("New Game Object") { }
         public GameObject(string name, params Type[] components)
@@ -92,12 +90,13 @@ namespace UnityEngine
         public Component GetComponent(Type type) { return components.FirstOrDefault(type.IsInstanceOfType); }
         public T[] GetComponents<T>() { return components.OfType<T>().ToArray(); }
 
+        // The object itself is always included, as the engine's GetComponentsInChildren searches it whatever its state.
         internal IEnumerable<GameObject> Hierarchy(bool includeInactive)
         {
-            if (!includeInactive && !activeInHierarchy) yield break;
             yield return this;
             foreach (Transform child in transform.children.ToArray())
-                foreach (var g in child.gameObject.Hierarchy(includeInactive)) yield return g;
+                if (includeInactive || child.gameObject.activeInHierarchy)
+                    foreach (var g in child.gameObject.Hierarchy(includeInactive)) yield return g;
         }
 
         public T GetComponentInChildren<T>(bool includeInactive = false) { return GetComponentsInChildren<T>(includeInactive).FirstOrDefault(); }
@@ -143,7 +142,6 @@ namespace UnityEngine
         public string tag { get { return go.tag; } set { go.tag = value; } }
 
         public T GetComponent<T>() { return go.GetComponent<T>(); }
-        public Component GetComponent(Type type) { return go.GetComponent(type); }
         public T[] GetComponents<T>() { return go.GetComponents<T>(); }
         public T GetComponentInChildren<T>(bool includeInactive = false) { return go.GetComponentInChildren<T>(includeInactive); }
         public T[] GetComponentsInChildren<T>(bool includeInactive = false) { return go.GetComponentsInChildren<T>(includeInactive); }
@@ -170,15 +168,13 @@ namespace UnityEngine
     {
         [NonSerialized] internal bool awoken, onEnabled, started;
 
-        public Coroutine StartCoroutine(IEnumerator routine) { return Runtime.StartCoroutine(this, routine, null); }
+        public Coroutine StartCoroutine(IEnumerator routine) { return Runtime.StartCoroutine(this, routine); }
         public Coroutine StartCoroutine(string methodName)
         {
             var m = GetType().GetMethod(methodName, System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.Public | System.Reflection.BindingFlags.NonPublic);
-            return Runtime.StartCoroutine(this, (IEnumerator)m.Invoke(this, null), methodName);
+            return Runtime.StartCoroutine(this, (IEnumerator)m.Invoke(this, null));
         }
         public void StopCoroutine(Coroutine routine) { Runtime.StopCoroutines(this, c => c.handle == routine); }
-        public void StopCoroutine(IEnumerator routine) { Runtime.StopCoroutines(this, c => c.root == routine); }
-        public void StopCoroutine(string methodName) { Runtime.StopCoroutines(this, c => c.methodName == methodName); }
         public void StopAllCoroutines() { Runtime.StopCoroutines(this, c => true); }
     }
 
@@ -215,7 +211,6 @@ namespace UnityEngine
     public static class Debug
     {
         public static void Log(object message) { Runtime.Log(message + ""); }
-        public static void LogWarning(object message) { Runtime.Log(message + ""); }
         public static void LogError(object message) { Runtime.Log(message + ""); }
         public static void LogException(Exception exception) { Runtime.Log(exception.ToString()); }
     }

@@ -3,19 +3,17 @@ using System.Collections.Generic;
 
 namespace UnityEngine.EventSystems
 {
-    public interface IEventSystemHandler { }
-
-    public interface IPointerEnterHandler : IEventSystemHandler
+    public interface IPointerEnterHandler
     {
         void OnPointerEnter(PointerEventData eventData);
     }
 
-    public interface IPointerExitHandler : IEventSystemHandler
+    public interface IPointerExitHandler
     {
         void OnPointerExit(PointerEventData eventData);
     }
 
-    public interface IPointerClickHandler : IEventSystemHandler
+    public interface IPointerClickHandler
     {
         void OnPointerClick(PointerEventData eventData);
     }

@@ -3,9 +3,9 @@ using System.Collections.Generic;
 
 namespace UnityEngine
 {
-    public enum KeyCode { None, Backspace, Tab, Return, Escape, Space, Backslash, KeypadEnter, Delete, UpArrow, DownArrow, LeftArrow, RightArrow, A, D, E, Q, S, W, LeftShift, Mouse0, Mouse1 }
+    public enum KeyCode { Return, Backslash, KeypadEnter, E, Q }
 
-    public enum TouchPhase { Began, Moved, Stationary, Ended, Canceled }
+    public enum TouchPhase { Began, Moved, Ended }
 
     public struct Touch
     {
@@ -16,7 +16,7 @@ namespace UnityEngine
     public static class Input
     {
         public static Vector3 mousePosition;
-        static readonly HashSet<int> buttonsHeld = new HashSet<int>(), buttonsDown = new HashSet<int>(), buttonsUp = new HashSet<int>(), buttonsRelease = new HashSet<int>();
+        static readonly HashSet<int> buttonsHeld = new HashSet<int>(), buttonsDown = new HashSet<int>(), buttonsRelease = new HashSet<int>();
         static readonly HashSet<KeyCode> keysHeld = new HashSet<KeyCode>(), keysDown = new HashSet<KeyCode>(), keysRelease = new HashSet<KeyCode>();
 
         public static int touchCount { get { return 0; } }
@@ -24,7 +24,6 @@ namespace UnityEngine
 
         public static bool GetMouseButton(int button) { return buttonsHeld.Contains(button); }
         public static bool GetMouseButtonDown(int button) { return buttonsDown.Contains(button); }
-        public static bool GetMouseButtonUp(int button) { return buttonsUp.Contains(button); }
         public static bool GetKey(KeyCode key) { return keysHeld.Contains(key); }
         public static bool GetKeyDown(KeyCode key) { return keysDown.Contains(key); }
 
@@ -49,8 +48,7 @@ namespace UnityEngine
         internal static void EndFrame()
         {
             buttonsDown.Clear();
-            buttonsUp.Clear();
-            foreach (var b in buttonsRelease) { buttonsHeld.Remove(b); buttonsUp.Add(b); }
+            foreach (var b in buttonsRelease) buttonsHeld.Remove(b);
             buttonsRelease.Clear();
             keysDown.Clear();
             foreach (var k in keysRelease) keysHeld.Remove(k);

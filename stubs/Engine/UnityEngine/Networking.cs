@@ -41,7 +41,6 @@ namespace UnityEngine.Networking
         public bool isNetworkError;
         public bool isHttpError;
         public string error;
-        public long responseCode;
 
         public static UnityWebRequest Get(string uri)
         {
@@ -65,12 +64,11 @@ namespace UnityEngine.Networking
                 using (HttpRequestMessage request = new HttpRequestMessage(method, url) { Content = content })
                 using (HttpResponseMessage response = await client.SendAsync(request))
                 {
-                    responseCode = (long)response.StatusCode;
                     downloadHandler.data = await response.Content.ReadAsByteArrayAsync();
-                    if (responseCode >= 400)
+                    if ((int)response.StatusCode >= 400)
                     {
                         isHttpError = true;
-                        error = "HTTP/1.1 " + responseCode + " " + response.ReasonPhrase;
+                        error = "HTTP/1.1 " + (int)response.StatusCode + " " + response.ReasonPhrase;
                     }
                 }
             }

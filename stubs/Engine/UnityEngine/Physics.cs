@@ -38,15 +38,12 @@ namespace UnityEngine
     {
         public Collider collider { get; internal set; }
         public Vector3 point { get; internal set; }
-        public float distance { get; internal set; }
         public Transform transform { get { return collider?.transform; } }
     }
 
     public static class Physics
     {
-        public static bool Raycast(Ray ray, out RaycastHit hit) { return Raycast(ray, out hit, float.MaxValue); }
-
-        public static bool Raycast(Ray ray, out RaycastHit hit, float maxDistance)
+        public static bool Raycast(Ray ray, out RaycastHit hit)
         {
             hit = default;
             float best = float.MinValue;
@@ -60,10 +57,10 @@ namespace UnityEngine
                     float x = ray.origin.x, z = ray.origin.z;
                     if (x < min.x || x > max.x || z < min.z || z > max.z || max.y <= best) continue;
                     best = max.y;
-                    hit = new RaycastHit { collider = box, point = new Vector3(x, max.y, z), distance = ray.origin.y - max.y };
+                    hit = new RaycastHit { collider = box, point = new Vector3(x, max.y, z) };
                 }
             }
-            return hit.collider != null && hit.distance <= maxDistance;
+            return hit.collider != null;
         }
 
         /// <summary>OnMouseOver goes to the object whose collider is under the mouse this frame.</summary>
@@ -85,7 +82,6 @@ namespace UnityEngine
         }
 
         public Ray ScreenPointToRay(Vector3 position) { return new Ray(new Vector3(position.x, 1000f, position.y), Vector3.down); }
-        public Vector3 WorldToScreenPoint(Vector3 position) { return new Vector3(position.x, position.z, transform.position.y - position.y); }
     }
 
     public static class RectTransformUtility

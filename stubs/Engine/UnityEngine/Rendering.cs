@@ -94,7 +94,7 @@ namespace UnityEngine
         public Color color = Color.white;
     }
 
-    public enum CameraClearFlags { Skybox = 1, SolidColor = 2, Depth = 3, Nothing = 4 }
+    public enum CameraClearFlags { Skybox = 1, SolidColor = 2, Nothing = 4 }
 
     public partial class Camera : Behaviour
     {
@@ -145,7 +145,7 @@ namespace UnityEngine
         public Color color = Color.white;
     }
 
-    public enum FontStyle { Normal, Bold, Italic, BoldAndItalic }
+    public enum FontStyle { Normal }
 
     public struct CharacterInfo
     {

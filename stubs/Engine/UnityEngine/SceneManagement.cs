@@ -4,7 +4,7 @@ using System.Collections.Generic;
 
 namespace UnityEngine.SceneManagement
 {
-    public enum LoadSceneMode { Single, Additive }
+    public enum LoadSceneMode { Single }
 
     public struct Scene
     {
@@ -24,7 +24,6 @@ namespace UnityEngine.SceneManagement
 
         /// <summary>The scene is built at the end of the current frame, after every object not kept by DontDestroyOnLoad is destroyed.</summary>
         public static void LoadScene(string sceneName) { Runtime.RequestScene(sceneName); }
-        public static void LoadScene(string sceneName, LoadSceneMode mode) { Runtime.RequestScene(sceneName); }
 
         public static Scene GetActiveScene() { return active; }
 

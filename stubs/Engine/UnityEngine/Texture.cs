@@ -6,7 +6,7 @@ namespace UnityEngine
 {
     public enum TextureFormat { ARGB32 = 5 }
 
-    public enum FilterMode { Point, Bilinear, Trilinear }
+    public enum FilterMode { Point, Bilinear }
 
     public class Texture : Object
     {

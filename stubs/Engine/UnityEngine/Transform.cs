@@ -41,15 +41,6 @@ namespace UnityEngine
         public Transform root { get { return _parent == null ? this : _parent.root; } }
         public int childCount { get { return children.Count; } }
         public Transform GetChild(int index) { return children[index]; }
-        public int GetSiblingIndex() { return _parent == null ? Runtime.roots.IndexOf(gameObject) : _parent.children.IndexOf(this); }
-        public void SetSiblingIndex(int index)
-        {
-            if (_parent == null) return;
-            _parent.children.Remove(this);
-            _parent.children.Insert(Math.Max(0, Math.Min(index, _parent.children.Count)), this);
-        }
-        public void SetAsLastSibling() { SetSiblingIndex(int.MaxValue); }
-        public void SetAsFirstSibling() { SetSiblingIndex(0); }
 
         /// <summary>Finds a child by name or by a path of names, inactive children included.</summary>
         public Transform Find(string path)
@@ -101,24 +92,11 @@ namespace UnityEngine
             set { rotation = Quaternion.Euler(value); }
         }
 
-        public Vector3 localEulerAngles
-        {
-            get { return localRotation.eulerAngles; }
-            set { localRotation = Quaternion.Euler(value); }
-        }
-
-        public Vector3 lossyScale
-        {
-            get { return _parent != null ? Vector3.Scale(_parent.lossyScale, localScale) : localScale; }
-        }
-
         public Vector3 forward
         {
             get { return rotation * Vector3.forward; }
             set { rotation = Quaternion.LookRotation(value); }
         }
-        public Vector3 up { get { return rotation * Vector3.up; } }
-        public Vector3 right { get { return rotation * Vector3.right; } }
 
         public void LookAt(Transform target) { LookAt(target.position); }
         public void LookAt(Vector3 worldPosition)
@@ -127,7 +105,6 @@ namespace UnityEngine
             if (dir != Vector3.zero) rotation = Quaternion.LookRotation(dir);
         }
 
-        public void Translate(Vector3 translation) { position += rotation * translation; }
         public void Rotate(Vector3 eulers) { localRotation = localRotation * Quaternion.Euler(eulers); }
     }
 
@@ -136,7 +113,5 @@ namespace UnityEngine
         public Vector2 sizeDelta = new Vector2(100, 100);
         public Vector2 anchorMin = new Vector2(0.5f, 0.5f);
         public Vector2 anchorMax = new Vector2(0.5f, 0.5f);
-        public Vector2 anchoredPosition;
-        public Vector2 pivot = new Vector2(0.5f, 0.5f);
     }
 }
