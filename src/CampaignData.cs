@@ -127,9 +127,8 @@ public class CampaignData
         return texture;
     }
 
-    // A world the editor added but never opened has no maps yet.
     static string Png(Texture2D texture)
     {
-        return texture == null ? "" : Convert.ToBase64String(texture.EncodeToPNG());
+        return Convert.ToBase64String(texture.EncodeToPNG());
     }
 }

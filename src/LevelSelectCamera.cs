@@ -43,7 +43,7 @@ public class LevelSelectCamera : MonoBehaviour
         Vector3 size = new Vector3(map.width - 1, 0, map.height - 1);
         float aspect = (float)Screen.width / Screen.height;
         float height = Mathf.Max(size.x / aspect, size.z) / 2 / (float)System.Math.Tan(GetComponent<Camera>().fieldOfView * System.Math.PI / 360);
-        transform.position = SingleplayerManager.current.terrain.transform.position + size / 2 + Vector3.up * height;
+        transform.position = SingleplayerManager.current.terrain.transform.position + size / 2 - new Vector3(map.width / 2, 0, map.height / 2) + Vector3.up * height;
         transform.rotation = Quaternion.Euler(90, 0, 0);
     }
 

@@ -54,7 +54,7 @@ public class ListEditor : MonoBehaviour
             if (field != null)
             {
                 field.SetTextWithoutNotify(elements[i]);
-                field.onEndEdit.AddListener((string text) => elements[index] = text);
+                field.onValueChanged.AddListener((string text) => elements[index] = text);
             }
             else
                 entry.GetComponentInChildren<Text>(true).text = elements[i];

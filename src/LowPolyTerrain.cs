@@ -2,8 +2,8 @@ using System.Collections.Generic;
 using UnityEngine;
 
 /// <summary>
-/// A campaign world's ground: one vertex per height map pixel, one world unit apart, coloured
-/// from the painted texture.
+/// A campaign world's ground: one vertex per height map pixel, one world unit apart, centred on
+/// the object as the editor's LowPolyEditor is, coloured from the painted texture.
 /// </summary>
 public class LowPolyTerrain : MonoBehaviour
 {
@@ -27,7 +27,7 @@ public class LowPolyTerrain : MonoBehaviour
             for (int x = 0; x < w; x++)
             {
                 int i = z * w + x;
-                vertices[i] = new Vector3(x, heights[i].r * maxHeight, z);
+                vertices[i] = new Vector3(x - w / 2, heights[i].r * maxHeight, z - h / 2);
                 // The painted texture may have another size than the height map.
                 colors[i] = paint[z * paintedTexture.height / h * paintedTexture.width + x * paintedTexture.width / w];
                 if (x > 0 && z > 0)

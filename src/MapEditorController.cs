@@ -822,8 +822,9 @@ public class MapEditorController : MonoBehaviour
             }
         }
 
-        // Deleting the previously loaded file makes a rename act as a move. If the name is
-        // unchanged, the path equals filename, and the file was already handled above.
+        // Deleting the file this map or campaign was loaded from or last saved to (none for a new
+        // or shared one) makes a rename act as a move. If the name is unchanged, the path equals
+        // filename, and the file was already handled above.
         if (original_file_name != null && original_file_name.Length > 0 && File.Exists(original_file_name))
         {
             File.Delete(original_file_name);
@@ -847,6 +848,7 @@ public class MapEditorController : MonoBehaviour
         mapEditorMode = MapEditorMode.MAP;
         string mapname = "No name loaded";
         string filename = "";
+        original_file_name = "";
         if (!is_code)
         {
             // The path is assumed to be "maps/<name>.map". The prefix and the four-character
@@ -1191,6 +1193,7 @@ public class MapEditorController : MonoBehaviour
     public void makeNewMap()
     {
         mapEditorMode = MapEditorMode.MAP;
+        original_file_name = "";
         foreach (EditorPlatform platform in platforms)
         {
             platform.platformState = PlatformState.UB;
@@ -1610,6 +1613,7 @@ public class MapEditorController : MonoBehaviour
         if (campaignData == null)
         {
             campaignData = new CampaignData(campaignName.text);
+            original_file_name = "";
             campaignData.campaignWorlds.Add(new CampaignData.CampaignWorld());
             campaignData.campaignWorlds[0].WorldName = "World";
         }

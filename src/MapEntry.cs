@@ -34,7 +34,7 @@ public class MapEntry : MonoBehaviour
             file = GameMenuController.current.maps[index - 1];
         // Title falls back to the file name with its last four characters (the extension) cut; a
         // "name" field in the JSON replaces it.
-        string mapname = file.Substring(file.LastIndexOf("\\") + 1);
+        string mapname = file.Substring(file.LastIndexOfAny(new[] { '\\', '/' }) + 1);
         mapname = mapname.Substring(0, mapname.Length - 4);
 
         JSONObject myData = new JSONObject(File.ReadAllText(file));

@@ -72,16 +72,16 @@ public class MapEditorTests
         NewMap("Rules");
         TwoPlayers();
         Harness.Run("click Menu/Settings", "click EnergySettings/Header", "set EnergySettings/Content/MaxEnergy 1500",
-            "click BuildSettings/Header", "click BuildCreditsPerRound/Add", "click BuildCreditsPerRound/Add",
-            "set BuildCreditsPerRound/Entries/Entry#2/Value 3", "set BuildSettings/Content/MaxSpawnGems 4",
+            "click BuildSettings/Header", "click BuildCreditsPerRound/Add", "click BuildCreditsPerRound/Add", "click BuildCreditsPerRound/Add",
+            "set BuildCreditsPerRound/Entries/Entry#2/Value 3", "click BuildCreditsPerRound/Entries/Entry#1/Delete", "set BuildSettings/Content/MaxSpawnGems 4",
             "click EnvironmentSettings/Header", "click Skyboxes/Sky2", "click Menu/Save");
         var map = Saved("Rules");
-        Assert.Equal(("1500", "200", "1,3", "4", "1", "6", "2"), (Field(map, "max_energy"), Field(map, "energy_per_round"),
+        Assert.Equal(("1500", "200", "3,1", "4", "1", "6", "2"), (Field(map, "max_energy"), Field(map, "energy_per_round"),
             Field(map, "build_credtis_per_round"), Field(map, "max_gem_credits"), Field(map, "draw_cards_per_round"), Field(map, "cards_at_start"), Field(map, "skybox")));
         Assert.Contains("Sky2  [button disabled]", Harness.Show("Skyboxes"));
         Harness.Run("set EnergySettings/Content/MaxEnergy 99", "set BuildSettings/Content/MaxSpawnGems 9", "click Skyboxes/Sky0",
             "click Menu/Load", "click Maps/MapEntry(Clone)/Load", "wait 0.1");
-        Assert.Equal(("1500", "1,3", 4f, "Night"), (Ed.maxEnergy.text, string.Join(",", Ed.buildCreditsPerRound.elements), Ed.maxSpawnGems.value,
+        Assert.Equal(("1500", "3,1", 4f, "Night"), (Ed.maxEnergy.text, string.Join(",", Ed.buildCreditsPerRound.elements), Ed.maxSpawnGems.value,
             Camera.main.GetComponent<Skybox>().material.name));
     }
 
@@ -116,6 +116,11 @@ public class MapEditorTests
         Assert.Contains("\"Arena has been saved!\"", Harness.Show("Success"));
         Harness.Run("click Menu/Settings", "click MapSettings/Header", "set MapSettings/Content/Name Arena2", "click Menu/Save");
         Assert.Equal(new[] { "Arena2.map" }, Directory.GetFiles("maps").Select(Path.GetFileName));
+        // A new map is no rename: saving it keeps the other maps.
+        Harness.Run("click Menu/NewMap", "set CreatePanel/Width 5", "set CreatePanel/Height 4", "set CreatePanel/Name Other", "click CreatePanel/Create");
+        TwoPlayers();
+        Harness.Run("click Menu/Save");
+        Assert.Equal(new[] { "Arena2.map", "Other.map" }, Directory.GetFiles("maps").Select(Path.GetFileName).OrderBy(f => f));
     }
 
     [Fact]
@@ -128,7 +133,7 @@ public class MapEditorTests
         File.WriteAllText("campaign/Tour.campaign", new CampaignData("Grand Tour").GetJSON(false));
         Harness.Run("click MainMenu/MapEditor", "click Menu/Load", "wait 0.2");
         string shown = Harness.Show("LoadPanel");
-        Assert.Contains("Old\"", shown);
+        Assert.Contains("Title  \"Old\"", shown);
         Assert.Contains("Title  \"Grand Tour\"", shown);
         Assert.Equal(2, shown.Split("Preview  (image").Length - 1);
         Harness.Run("click Maps/MapEntry(Clone)/Load", "wait 0.1");

@@ -82,7 +82,6 @@ public class SingleplayerTests
         Harness.Start();
         NetworkController.current.serverListUrl = "http://127.0.0.1:1/mm/";
         Harness.Run("click MainMenu/Singleplayer");
-        Assert.True(Harness.ServerSaw("") || true);
         Assert.True(Harness.Until(() => Scene() == "menu" && GameObject.Find("Canvas/Menu/MainMenu") != null));
     }
 
@@ -111,7 +110,9 @@ public class SingleplayerTests
         var mesh = terrain.GetComponent<MeshFilter>().mesh;
         Assert.Equal(61 * 46, mesh.vertices.Length);
         Assert.True(mesh.vertices.Max(v => v.y) > 1);
-        Assert.Equal(new Vector3(30, Camera.main.transform.position.y, 22.5f), Camera.main.transform.position);
+        // Centred like the editor's terrain, so the points and objects of both lie on the same ground.
+        Assert.Equal((-30f, 30f, -23f, 22f), (mesh.vertices.Min(v => v.x), mesh.vertices.Max(v => v.x), mesh.vertices.Min(v => v.z), mesh.vertices.Max(v => v.z)));
+        Assert.Equal(new Vector3(0, Camera.main.transform.position.y, -0.5f), Camera.main.transform.position);
 
         Harness.Run("click Canvas/Next");
         Assert.Contains("Level  \"2.2\"", Harness.Show("Levels"));

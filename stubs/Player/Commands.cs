@@ -133,6 +133,9 @@ public class Commands
         if (handlers.Length == 0) throw new ArgumentException(g.name + " has no button");
         var b = g.GetComponent<Button>();
         if (b != null && !b.interactable) { Out.WriteLine(g.name + " is not interactable"); return; }
+        // A click elsewhere takes the keyboard from an input field, which ends its editing.
+        foreach (var f in UnityEngine.Object.FindObjectsOfType<InputField>())
+            if (f.isFocused && f.gameObject != g) f.DeactivateInputField();
         foreach (var h in handlers) h.OnPointerClick(PointerAt(g));
     }
 

@@ -53,11 +53,9 @@ public static class SingleplayerScene
         menu.username_field = Input("Username", account);
         menu.logged_in_text = Text("LoggedIn", account);
         menu.profileImage = Image("Profile", account);
-        menu.host_server_input = menu.join_server_input = Input("Password", account);
         menu.accountLinked = menu.accountUnlinked = menu.host_panel = menu.join_password_panel = account;
         menu.mainMenuPanel = Obj("Main", menu.transform).transform;
         menu.loadingPanel = Obj("Loading", menu.transform).transform;
-        menu.loadingPanel_Text = Obj<TextMeshProUGUI>("Text", menu.loadingPanel);
         menu.errorPanel = Obj("Error", menu.transform, false).transform;
         Obj<TextMeshProUGUI>("Text", menu.errorPanel);
         Button("Close", menu.errorPanel, "Close", menu, "hideErrorPanel");
