@@ -229,6 +229,18 @@ public class NetworkController : MonoBehaviour
 
     private IEnumerator _HostServer()
     {
+        // The password is read from the menu input when hosting begins, before Enter clears it. Any
+        // failure, such as the menu not being loaded, leaves the server without a password.
+        string password = null;
+        try
+        {
+            password = MainMenuController.current.host_server_input.text;
+            if (password.Length == 0)
+                password = null;
+        }
+        catch { }
+        if (password != null)
+            password = MD5.CalculateMD5Hash(password);
         CustomSceneManager.ShowLoadingScreen();
         yield return new WaitForFixedUpdate();
         new Thread(() =>
@@ -242,19 +254,6 @@ public class NetworkController : MonoBehaviour
                     ip = host.AddressList[0].ToString();
                 }
             }
-            // The password is read from the menu input off the main thread. Any failure, such as
-            // the menu not being loaded, leaves the server without a password.
-            string password = null;
-            try
-            {
-                password = MainMenuController.current.host_server_input.text;
-                if (password.Length == 0)
-                    password = null;
-            }
-            catch { }
-            if (password != null)
-                password = MD5.CalculateMD5Hash(password);
-
             // Only connection failures are handled here. An exception from Send or readLine,
             // including a reply without a colon, ends the thread unhandled with the loading screen
             // still showing.
@@ -924,13 +923,14 @@ public class NetworkController : MonoBehaviour
                                     firstEntry = false;
                                 }
                                 var entry = Instantiate(Objects.current.deckEntry_object, Objects.current.deckEntry_parent);
-                                // This relies on the prefab's order of children: the first Text is
-                                // the name, the second the card count, and the second Image is the
-                                // hero picture.
-                                entry.GetComponentsInChildren<Text>()[0].text = deck.deckName;
-                                entry.GetComponentsInChildren<Text>()[1].text = string.Format(Translator.getMiscTranslation("deck.cardcount"), deck.cardCount);
-                                entry.GetComponentsInChildren<Image>()[1].sprite = CardManager.current.all_cards[heroCard].MonsterImage;
-                                entry.GetComponentInChildren<Button>().onClick.AddListener(() => {
+                                // The entries are inactive while the list is closed, so inactive
+                                // children are searched too. This relies on the prefab's order of
+                                // children: the first Text is the name, the second the card count,
+                                // and the second Image is the hero picture.
+                                entry.GetComponentsInChildren<Text>(true)[0].text = deck.deckName;
+                                entry.GetComponentsInChildren<Text>(true)[1].text = string.Format(Translator.getMiscTranslation("deck.cardcount"), deck.cardCount);
+                                entry.GetComponentsInChildren<Image>(true)[1].sprite = CardManager.current.all_cards[heroCard].MonsterImage;
+                                entry.GetComponentInChildren<Button>(true).onClick.AddListener(() => {
                                     GameMenuController.current.selectedDeckIndexChanged(deck.id);
                                     GameMenuController.current.closeDeckSelection();
                                     GameMenuController.current.selectedDeckName.text = deck.deckName;
@@ -940,7 +940,7 @@ public class NetworkController : MonoBehaviour
                                 // shown instead. The click closes the list, so it comes after every
                                 // entry is filled.
                                 if (Userdata.current.lastDeckIndex > 0 && Userdata.current.lastDeckIndex == deck.id)
-                                    storedDeck = entry.GetComponentInChildren<Button>();
+                                    storedDeck = entry.GetComponentInChildren<Button>(true);
                             }
                             if (storedDeck != null)
                                 storedDeck.onClick.Invoke();

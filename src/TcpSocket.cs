@@ -165,10 +165,10 @@ public class TcpSocket
         {
             if(e is SocketException || e is IOException)
             {
+                bool game = this == NetworkController.current.gamesocket;
                 NetworkController.current.ReconnectWithSessionKey();
-                // This resend goes through the same stream property, so it only uses a new
-                // connection if ReconnectWithSessionKey replaced it.
-                writeLine(packet.ToString());
+                // The game socket's resend goes through the connection ReconnectWithSessionKey made.
+                (game ? NetworkController.current.gamesocket : this).writeLine(packet.ToString());
             }
         }
     }

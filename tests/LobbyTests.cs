@@ -118,16 +118,13 @@ public class LobbyTests
         Assert.Contains("\"Stone\"", Harness.Show("Canvas/Lobby/Deck/SelectedDeck"));
         Assert.DoesNotContain("DeckWindow", Harness.Show("Canvas"));
 
-        Send(server, "DisconnectPacket {}", () => GameMenuController.current == null);
-        NetworkController.current.JoinServer("127.0.0.1", server.gamePort);
-        Assert.True(Harness.Until(() => GameMenuController.current != null));
-        // The remembered deck comes first this time: the entries after it still fill.
+        // The next list comes while the window is closed, the remembered deck first: every entry still fills.
         Send(server, "DeckListPacket {\"decks\":[{\"id\":7,\"deckName\":\"Stone\",\"heroCard\":-1,\"cardCount\":18},{\"id\":4,\"deckName\":\"Fire\",\"heroCard\":2,\"cardCount\":20}]}", () => Seen("SelectDeckPacket {\"deckId\":7}") == 2);
         Harness.Frames(2);
         Assert.Contains("\"Stone\"", Harness.Show("Canvas/Lobby/Deck/SelectedDeck"));
         Assert.DoesNotContain("DeckWindow", Harness.Show("Canvas"));
         GameMenuController.current.openDeckSelection();
-        Assert.Contains("Name  \"Fire\"", Harness.Show("Decks/DeckEntry(Clone)#2"));
+        Assert.Contains("Name  \"Fire\"\n  Cards  \"20 cards\"\n  Hero  (image card 2)", Harness.Show("Decks/DeckEntry(Clone)#2"));
     }
 
     [Fact]

@@ -294,6 +294,8 @@ public class MatchTests
             Thread.Sleep(100);
         }
         Assert.True(Harness.Until(() => Harness.ServerSaw("reconnects: key k42, last packet 0")));
+        // The message whose send failed is sent again on the new connection.
+        Assert.True(Harness.Until(() => { lock (Harness.ServerLog) return Harness.ServerLog.SkipWhile(l => !l.Contains("reconnects: key k42")).Any(l => l.Contains("\"message\":\"ping\"")); }));
         Send(server, "ChatMessagePacket {\"sender\":\"Bob\",\"message\":\"back\"}", () => Harness.Show("Messages").Contains("Bob: back"));
         Harness.Run("set Canvas/ChatBox/Input again", "key Return");
         Assert.True(Harness.Until(() => Harness.ServerSaw("\"message\":\"again\"")));

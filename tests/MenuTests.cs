@@ -70,7 +70,7 @@ public class MenuTests
         var server = Harness.Server();
         Harness.Start();
         Harness.UseMasterServer();
-        Harness.Run("click MainMenu/Multiplayer", "click Multiplayer/Host", "set HostPanel/Password secret", "click HostPanel/Create");
+        Harness.Run("click MainMenu/Multiplayer", "click Multiplayer/Host", "set HostPanel/Password secret", "key Return");
         Assert.True(Harness.Until(() => SceneManager.GetActiveScene().name == "game"));
         Assert.True(Harness.ServerSaw("\"password\":\"5ebe2294ecd0e0f08eab7690d2a6ee69\""));
 
