@@ -69,6 +69,7 @@ public static class MapEditorScene
         ed.terrainTool = Tool("Terrain", tools, ed, "useTerrainTool");
         ed.objectTool = Tool("Objects", tools, ed, "useObjectTool");
         ed.campaignTool = Tool("Campaign", tools, ed, "useCampaignTool");
+        Button("NextTool", tools, "Next tool", ed, "SelectNextTool");
 
         var create = ed.createPanel = Obj("CreatePanel", ui).transform;
         ed.mapNameField = Input("Name", create);
@@ -138,7 +139,12 @@ public static class MapEditorScene
         Button("Cancel", ed.newOverridePanel, "Cancel", ed, "hideNewConfirmDialog");
         ed.pausePanel = Dialog("PausePanel", ui, "Paused", "Resume", ed, "togglePausePanel");
         Button("MainMenu", ed.pausePanel, "Main menu", ed, "goToMainMenu");
+        Button("Load", ed.pausePanel, "Load", ed, "showLoadConfirmDialog");
         ed.pausePanel.gameObject.SetActive(false);
+        ed.overrideWithLoadPanel = Dialog("LoadOverridePanel", ui, "Unsaved changes are lost. Load anyway?", "Load", ed, "showLoadingPanel");
+        ed.overrideWithLoadPanel.Find("Load").GetComponent<Button>().onClick.AddPersistentListener(ed, "hideLoadConfirmDialog");
+        Button("Cancel", ed.overrideWithLoadPanel, "Cancel", ed, "hideLoadConfirmDialog");
+        ed.overrideWithLoadPanel.gameObject.SetActive(false);
 
         var share = ed.sharePanel = Obj("SharePanel", ui).transform;
         ed.shareConfirm = Dialog("Confirm", share, "Share this map?", "Share", ed, "startShareMap");
@@ -157,6 +163,8 @@ public static class MapEditorScene
         ed.sliderToolSize = Slider("Size", terrain, 1, 10, 1);
         ed.sliderToolStrength = Slider("Strength", terrain, 0, 1, 1, false);
         ed.sliderMaxHeight = Slider("MaxHeight", terrain, 0, 255, 255);
+        foreach (int height in new[] { 64, 128, 255 })
+            Button("MaxHeight" + height, terrain, height.ToString(), ed, "setMaxHeightSlider", height);
         foreach (var s in new[] { ed.sliderToolSize, ed.sliderToolStrength, ed.sliderMaxHeight })
             s.onValueChanged.AddPersistentListener(ed, "updateTool");
         ed.mapColorToggle = Toggle("KeepColors", terrain, true);
@@ -174,6 +182,12 @@ public static class MapEditorScene
         ed.valueG = ColorSlider("G", objectTool, ed, "updateColor");
         ed.valueB = ColorSlider("B", objectTool, ed, "updateColor");
         ed.displayColor = Image("Color", objectTool);
+        foreach (var (name, color) in new[] { ("Red", Color.red), ("Green", Color.green), ("Blue", Color.blue), ("White", Color.white) })
+        {
+            var swatch = Image(name, objectTool);
+            swatch.color = color;
+            swatch.gameObject.AddComponent<Button>().onClick.AddPersistentListener(ed, "updateColor", swatch);
+        }
 
         ed.campaignToolPanel = Obj("CampaignToolPanel", ui).transform;
         foreach (var mode in System.Enum.GetValues(typeof(MapEditorController.CampaignBuildState)))

@@ -64,9 +64,9 @@ public static partial class MenuScene
         Button("Back", multiplayer, "Back", menu, "showPanel", main);
 
         var settings = Obj("Settings", menu.transform).transform;
-        var music = Slider("MusicVolume", settings, 0, 1, 1, false);
+        var music = Slider("MusicVolume", settings, 0, 1, 1);
         music.onValueChanged.AddPersistentListener(userdata, "setMusicVolume", music);
-        var sound = Slider("SoundVolume", settings, 0, 1, 1, false);
+        var sound = Slider("SoundVolume", settings, 0, 1, 1);
         sound.onValueChanged.AddPersistentListener(userdata, "setSoundVolume", sound);
         Button("Back", settings, "Back", menu, "showPanel", main);
         Button("Settings", main, "Settings", menu, "showPanel", settings);

@@ -51,6 +51,8 @@ public static class SingleplayerScene
         var menu = Obj<MainMenuController>("Menu", canvas);
         var account = Obj("Account", menu.transform, false).transform;
         menu.username_field = Input("Username", account);
+        menu.join_server_input = Input("JoinPassword", account);
+        menu.host_server_input = Input("HostPassword", account);
         menu.logged_in_text = Text("LoggedIn", account);
         menu.profileImage = Image("Profile", account);
         menu.accountLinked = menu.accountUnlinked = menu.host_panel = menu.join_password_panel = account;
