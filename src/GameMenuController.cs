@@ -94,7 +94,7 @@ public class GameMenuController : MonoBehaviour
             current = this;
             // Starts the asynchronous read loop; OnPacketReceive receives every server packet for
             // this scene.
-            NetworkController.current.gamesocket.stream.BeginRead(new byte[TcpSocket.transmission_bits], 0, 0, new AsyncCallback(NetworkController.current.OnPacketReceive), null);
+            NetworkController.current.gamesocket.stream.BeginRead(new byte[TcpSocket.transmission_bits], 0, 0, new AsyncCallback(NetworkController.current.OnPacketReceive), NetworkController.current.gamesocket);
             lobby_panel.gameObject.SetActive(true);
             game_panel.gameObject.SetActive(false);
             pause_panel.gameObject.SetActive(false);
@@ -175,7 +175,8 @@ public class GameMenuController : MonoBehaviour
         {
             yield return new WaitForEndOfFrame();
             int n = 0;
-            string[] decks = www.downloadHandler.text.Split('\n');
+            // Empty lines, such as the one after a closing newline, are skipped.
+            string[] decks = www.downloadHandler.text.Split(new[] { '\n' }, StringSplitOptions.RemoveEmptyEntries);
             foreach (var deckEntry in decks)
             {
                 // A line with fewer than three fields throws here and stops the rest of the list

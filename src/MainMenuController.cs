@@ -207,7 +207,7 @@ public class MainMenuController : MonoBehaviour
     {
         this.multiplayerPanelLoadingIndicator.gameObject.SetActive(true);
 
-        UnityWebRequest www = UnityWebRequest.Get(NetworkController.current.serverListUrl + "servers.php");
+        using UnityWebRequest www = UnityWebRequest.Get(NetworkController.current.serverListUrl + "servers.php");
         yield return www.SendWebRequest();
 
         // The list is cleared even when the request fails, so a failed query shows an empty list

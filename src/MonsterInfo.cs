@@ -19,11 +19,10 @@ public class MonsterInfo : MonoBehaviour
 
     private void Start()
     {
-        // Destroys the previous instance's component rather than this new one, then leaves current
-        // unchanged.
+        // A second panel removes its own component and leaves current on the first one.
         if (current != null)
         {
-            Destroy(current);
+            Destroy(this);
             return;
         }
         current = this;

@@ -7,6 +7,7 @@ using UnityEngine.UI;
 using System.Collections.Generic;
 using System.Net;
 using System.IO;
+using System.Globalization;
 using TMPro;
 
 /// <summary>
@@ -110,8 +111,11 @@ public class NetworkController : MonoBehaviour
             }
             else
             {
-                // The menu controller may not exist in the current scene, so a failure to show the
-                // error is swallowed and does not go on to StopHost.
+                // The refused connection is closed and cleared here. The menu controller may not
+                // exist in the current scene, so a failure to show the error is swallowed and does
+                // not go on to StopHost.
+                gamesocket.client.Close();
+                gamesocket = null;
                 try
                 {
                     MainMenuController.current.showErrorPanel(string.Format(Translator.getMiscTranslation("wrong_server_password"), serverResponse));
@@ -136,8 +140,8 @@ public class NetworkController : MonoBehaviour
 
     /// <summary>
     /// The master server answers with a single "host:port" line, which is then passed to
-    /// JoinServer. A reply without a colon makes the parse throw inside the queued action, which
-    /// runs later on the main thread and is outside this catch.
+    /// JoinServer. The port is parsed on the worker thread, so a reply without a colon ends in
+    /// this catch too.
     /// </summary>
     public IEnumerator _PlayCustomSingleplayer(string level, string cards, string map, int boss_monster, int intelligence)
     {
@@ -147,29 +151,30 @@ public class NetworkController : MonoBehaviour
         // running. Unity objects may only be touched again through the dispatcher.
         new Thread(() =>
         {
-            string ip = masterServerIp;
-            // Name resolution sits outside the try, so a DNS failure ends the thread with no
-            // handler and leaves the loading screen visible.
-            if (!ip.Equals("127.0.0.1"))
-            {
-                IPHostEntry host = Dns.GetHostEntry(masterServerIp);
-                if (host.AddressList.Length > 0)
-                {
-                    ip = host.AddressList[0].ToString();
-                }
-            }
-
             try
             {
+                string ip = masterServerIp;
+                // Name resolution sits inside the try, so a DNS failure hides the loading screen too.
+                if (!ip.Equals("127.0.0.1"))
+                {
+                    IPHostEntry host = Dns.GetHostEntry(masterServerIp);
+                    if (host.AddressList.Length > 0)
+                    {
+                        ip = host.AddressList[0].ToString();
+                    }
+                }
+
                 TcpSocket s = new TcpSocket(ip, masterServerPort);
                 s.Send(new CreateCustomSingleplayerServerPacket(cards, level, boss_monster, map, intelligence));
                 string[] server_data = s.readLine().Split(':');
                 s.close();
-                UnityMainThreadDispatcher.Instance().Enqueue(() => { JoinServer(server_data[0], int.Parse(server_data[1])); });
+                int server_port = int.Parse(server_data[1]);
+                UnityMainThreadDispatcher.Instance().Enqueue(() => { JoinServer(server_data[0], server_port); });
             }
             catch
             {
-                // This is called from the worker thread directly, not through the dispatcher.
+                // This is called from the worker thread directly, not through the dispatcher:
+                // CustomSceneManager only records the wish, which its Update applies.
                 CustomSceneManager.HideLoadingScreen();
             }
         }).Start();
@@ -192,30 +197,31 @@ public class NetworkController : MonoBehaviour
                 UnityMainThreadDispatcher.Instance().Enqueue(() => { CustomSceneManager.LoadScene("tutorial", true, true); });
                 return;
             }
-            string ip = masterServerIp;
-            if (!ip.Equals("127.0.0.1"))
-            {
-                IPHostEntry host = Dns.GetHostEntry(masterServerIp);
-                if (host.AddressList.Length > 0)
-                {
-                    ip = host.AddressList[0].ToString();
-                }
-            }
-
             try
             {
+                string ip = masterServerIp;
+                if (!ip.Equals("127.0.0.1"))
+                {
+                    IPHostEntry host = Dns.GetHostEntry(masterServerIp);
+                    if (host.AddressList.Length > 0)
+                    {
+                        ip = host.AddressList[0].ToString();
+                    }
+                }
+
                 TcpSocket s = new TcpSocket(ip, masterServerPort);
                 // The save-state identifier is sent so the master server can start the level from
                 // the stored singleplayer progress.
                 s.Send(new CreateSingleplayerServerPacket(SingleplayerManager.current.loadStateIdentifier, level));
                 string[] server_data = s.readLine().Split(':');
                 s.close();
-                UnityMainThreadDispatcher.Instance().Enqueue(() => { JoinServer(server_data[0], int.Parse(server_data[1])); });
+                int server_port = int.Parse(server_data[1]);
+                UnityMainThreadDispatcher.Instance().Enqueue(() => { JoinServer(server_data[0], server_port); });
             }
             catch
             {
-                // Hiding the loading screen happens on the worker thread, while the error panel is
-                // shown through the dispatcher.
+                // Hiding the loading screen happens on the worker thread (CustomSceneManager only
+                // records it), while the error panel is shown through the dispatcher.
                 CustomSceneManager.HideLoadingScreen();
                 UnityMainThreadDispatcher.Instance().Enqueue(() => { MainMenuController.current.showErrorPanel(Translator.getTranslation("canvas.errorpanel.errormessage")); });
             }
@@ -245,34 +251,34 @@ public class NetworkController : MonoBehaviour
         yield return new WaitForFixedUpdate();
         new Thread(() =>
         {
-            string ip = masterServerIp;
-            if (!ip.Equals("127.0.0.1"))
-            {
-                IPHostEntry host = Dns.GetHostEntry(masterServerIp);
-                if (host.AddressList.Length > 0)
-                {
-                    ip = host.AddressList[0].ToString();
-                }
-            }
-            // Only connection failures are handled here. An exception from Send or readLine,
-            // including a reply without a colon, ends the thread unhandled with the loading screen
-            // still showing.
+            // Any failure, from name resolution to a reply without a colon, shows the error panel,
+            // which also hides the loading screen.
             TcpSocket s;
             try
             {
+                string ip = masterServerIp;
+                if (!ip.Equals("127.0.0.1"))
+                {
+                    IPHostEntry host = Dns.GetHostEntry(masterServerIp);
+                    if (host.AddressList.Length > 0)
+                    {
+                        ip = host.AddressList[0].ToString();
+                    }
+                }
 
                 s = new TcpSocket(ip, masterServerPort);
+                // The literal 4 is passed to the packet as the third constructor argument.
+                s.Send(new CreateMultiplayerServerPacket(Userdata.current.username, password, 4));
+                string[] server_data = s.readLine().Split(':');
+                s.close();
+                int server_port = int.Parse(server_data[1]);
+                UnityMainThreadDispatcher.Instance().Enqueue(() => { JoinServer(server_data[0], server_port); });
             }
-            catch (System.Net.Sockets.SocketException)
+            catch
             {
                 UnityMainThreadDispatcher.Instance().Enqueue(() => { MainMenuController.current.showErrorPanel(Translator.getTranslation("canvas.errorpanel.errormessage")); });
                 return;
             }
-            // The literal 4 is passed to the packet as the third constructor argument.
-            s.Send(new CreateMultiplayerServerPacket(Userdata.current.username, password, 4));
-            string[] server_data = s.readLine().Split(':');
-            s.close();
-            UnityMainThreadDispatcher.Instance().Enqueue(() => { JoinServer(server_data[0], int.Parse(server_data[1])); });
         }).Start();
     }
 
@@ -314,30 +320,34 @@ public class NetworkController : MonoBehaviour
     /// <summary>
     /// Async read callback. It runs on a thread-pool thread, so decoded packets are handed to the
     /// main thread through the dispatcher and then a new zero-byte read is posted. This chain is
-    /// what keeps receiving going for the whole connection, and it ends with the connection.
+    /// what keeps receiving going for the whole connection, and it ends with the connection, or
+    /// when its socket (the read's state) is no longer the game socket.
     /// </summary>
     public void OnPacketReceive(IAsyncResult ar)
     {
-        if (gamesocket == null || !gamesocket.IsConnected) return;
-        if (gamesocket.stream.CanRead)
+        TcpSocket socket = (TcpSocket)ar.AsyncState;
+        if (socket != gamesocket || !socket.IsConnected) return;
+        socket.stream.EndRead(ar);
+        if (socket.stream.CanRead)
         {
-            var packet = gamesocket.Receive();
+            var packet = socket.Receive();
             UnityMainThreadDispatcher.Instance().Enqueue(() => { OnPacketReceive(packet); });
         }
         // A zero-length BeginRead is used only to be told when data is available. The buffer size
         // does not matter because no bytes are ever copied into it.
-        gamesocket.stream.BeginRead(new byte[TcpSocket.transmission_bits], 0, 0, new AsyncCallback(OnPacketReceive), null);
+        socket.stream.BeginRead(new byte[TcpSocket.transmission_bits], 0, 0, new AsyncCallback(OnPacketReceive), socket);
     }
 
 
     /// <summary>
     /// Expects a bracketed pair such as "(3.5,2)", which gives Vector2(3.5, 2). The first and last
-    /// characters are dropped without checking them, and float.Parse follows the current culture.
+    /// characters are dropped without checking them, and the numbers are read with dots whatever
+    /// the culture.
     /// </summary>
     public static Vector2 parseVector2(string str)
     {
         string[] pos = str.Substring(1, str.Length - 2).Split(',');
-        return new Vector2(float.Parse(pos[0]), float.Parse(pos[1]));
+        return new Vector2(float.Parse(pos[0], CultureInfo.InvariantCulture), float.Parse(pos[1], CultureInfo.InvariantCulture));
     }
 
     /// <summary>
@@ -1156,7 +1166,7 @@ public class NetworkController : MonoBehaviour
         gamesocket = new TcpSocket(ip, port);
         // The read loop is armed before the reconnect line is written, so the server's first reply
         // after reconnecting is not missed.
-        gamesocket.stream.BeginRead(new byte[TcpSocket.transmission_bits], 0, 0, new AsyncCallback(OnPacketReceive), null);
+        gamesocket.stream.BeginRead(new byte[TcpSocket.transmission_bits], 0, 0, new AsyncCallback(OnPacketReceive), gamesocket);
         gamesocket.writeLine(GameMenuController.current.reconnect_key + "\t" + last_packet);
     }
 

@@ -153,9 +153,9 @@ public class PackManager : MonoBehaviour
                     {
                         // Save image and load
                         byte[] imageBytes = System.Convert.FromBase64String(packDataTokens[2].Replace("data:image/png;base64,", ""));
-                        // OpenOrCreate does not truncate, so a shorter image written over a longer
-                        // one leaves the old tail bytes in the file.
-                        using (var imageFile = new FileStream(path + int.Parse(packDataTokens[0]).ToString(CultureInfo.InvariantCulture) + ".png", FileMode.OpenOrCreate)) {
+                        // Create truncates, so a shorter image written over a longer one leaves no
+                        // old tail bytes in the file.
+                        using (var imageFile = new FileStream(path + int.Parse(packDataTokens[0]).ToString(CultureInfo.InvariantCulture) + ".png", FileMode.Create)) {
                             imageFile.Write(imageBytes, 0, imageBytes.Length);
                             imageFile.Flush();
                         }
@@ -225,7 +225,7 @@ public class PackManager : MonoBehaviour
             // Uses lastClickedPack while the request used displayPack.id, so both must point to
             // the same pack.
             coins -= lastClickedPack.price;
-            coinDisplay.text = coins.ToString("N0", new CultureInfo("de-DE"));
+            coinDisplay.text = coins.ToString("N0", CultureInfo.CurrentCulture);
 
             lastClickedPack.amount++;
             lastClickedPack.update();

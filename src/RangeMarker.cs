@@ -21,6 +21,10 @@ public class RangeMarker : MonoBehaviour
 
     public void UpdateRange()
     {
+        // Clones from an earlier call are removed first, so a changed range replaces the ring.
+        foreach (Transform child in transform)
+            if (child.gameObject != markerBarrier)
+                Destroy(child.gameObject);
         // Uses calculatione, not midPointCircleDraw, to get the ring of cells at distance range.
         List<Vector2> points = calculatione(range);
 
@@ -36,8 +40,6 @@ public class RangeMarker : MonoBehaviour
                         Vector2.Distance(point + new Vector2(x, y), Vector2.zero) > range &&
                         !points.Contains(point + new Vector2(x, y)))
                     {
-                        // Each call adds new clones without removing old ones, so calling it again
-                        // after changing range stacks barriers.
                         var go = Instantiate(markerBarrier);
                         go.SetActive(true);
                         go.transform.parent = transform;

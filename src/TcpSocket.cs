@@ -64,6 +64,8 @@ public class TcpSocket
 
     private String buffer = "";
     private String read_buffer = "";
+    // Keeps the bytes of a character cut at the end of one read for the next.
+    private Decoder decoder = Encoding.UTF8.GetDecoder();
 
     public TcpSocket(TcpClient client)
     {
@@ -109,9 +111,9 @@ public class TcpSocket
             return null;
         }
 
-        // A multibyte UTF-8 character cut at the 1024-byte boundary decodes as replacement
-        // characters, because each chunk is decoded alone.
-        String responseData = System.Text.Encoding.UTF8.GetString(data, 0, bytes);
+        // A multibyte UTF-8 character cut at the 1024-byte boundary is completed by the next read.
+        char[] chars = new char[decoder.GetCharCount(data, 0, bytes)];
+        String responseData = new String(chars, 0, decoder.GetChars(data, 0, bytes, chars, 0));
 
         responseData = read_buffer + responseData;
         // Null characters are removed from the whole text, including any inside message content.
@@ -197,11 +199,17 @@ public class TcpSocket
     public void close()
     {
         // The disconnect message is sent before the stream closes, because afterwards it could not
-        // be written. If this send fails, it may start a reconnect first.
-        Send(new DisconnectPacket());
-
-        stream.Close();
-        stream.Dispose();
-        client.Close();
+        // be written. If this send fails, it may start a reconnect first; the stream and client are
+        // closed even when it throws.
+        try
+        {
+            Send(new DisconnectPacket());
+        }
+        finally
+        {
+            stream.Close();
+            stream.Dispose();
+            client.Close();
+        }
     }
 }

@@ -61,10 +61,10 @@ public class Tooltip : MonoBehaviour, IPointerEnterHandler, IPointerExitHandler
  
         float width = StringWidth(t, text) + 10;
         float height = t.fontSize + 10;
-        // Wraps at 250 px, adding a line per full 250 of width; e.g. 600 px gives two lines.
+        // Wraps at 250 px, a line per started 250 of width; e.g. 600 px gives three lines.
         if (width > 250)
         {
-            height = height * (int)(width / 250);
+            height = height * Mathf.CeilToInt(width / 250);
             width = 250;
         }
         hoverText.sizeDelta = new Vector2(width, height);

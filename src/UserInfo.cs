@@ -220,19 +220,31 @@ public class UserInfo : MonoBehaviour
 
         yield return webRequest.SendWebRequest();
 
+        // A failed profile request keeps the default image.
+        if (webRequest.isNetworkError || webRequest.isHttpError)
+        {
+            webRequest.Dispose();
+            yield break;
+        }
+
         XmlDocument doc = new XmlDocument();
         // With no resolver set, the downloaded XML cannot pull in external entities or DTDs.
         doc.XmlResolver = null;
 
 
         doc.LoadXml(webRequest.downloadHandler.text);
-        // Takes the first avatarMedium node. A profile without one gives a null Item(0) and the
-        // coroutine throws here.
-        string url = doc.SelectNodes("profile/avatarMedium").Item(0).InnerText;
+        webRequest.Dispose();
+        // Takes the first avatarMedium node. A profile without one (private or unknown) keeps the
+        // default image.
+        XmlNode avatar = doc.SelectNodes("profile/avatarMedium").Item(0);
+        if (avatar == null)
+            yield break;
+        string url = avatar.InnerText;
         webRequest = UnityWebRequestTexture.GetTexture(url);
         yield return webRequest.SendWebRequest();
         //set players image for one lobby menu
         Texture2D tempimage = ((DownloadHandlerTexture)webRequest.downloadHandler).texture;
+        webRequest.Dispose();
         Sprite temp = Sprite.Create(tempimage, new Rect(0.0f, 0.0f, tempimage.width, tempimage.height), new Vector2(0.5f, 0.5f), 100.0f);
         image.sprite = temp;
         image.GetComponent<RectTransform>().anchorMin = Vector2.zero;

@@ -157,7 +157,8 @@ public class LobbyTests
     {
         var server = Join();
         Send(server, "SetLobbySettingsAvailablePacket {\"settingsAvailable\":true}", () => Harness.Show("AiSelection").Contains("Champion"));
-        Assert.Contains("[dropdown 0: Rookie (IQ 80) | Veteran (IQ 110) | Champion (IQ 140)]", Harness.Show("AiSelection"));
+        // The reply's closing newline adds no entry, and the first one is shown.
+        Assert.Contains("[dropdown 0: Rookie (IQ 80) | Veteran (IQ 110) | Champion (IQ 140)]\n  Label  \"Rookie (IQ 80)\"", Harness.Show("AiSelection").Replace("\r", ""));
         Harness.Run("set AiSelection 1", "click AiSettings/AddAi", "click AiSettings/KickAis");
         Assert.True(Harness.Until(() => Harness.ServerSaw("ChatMessagePacket {\"sender\":\"Unnamed\",\"message\":\"/addbot 2\"}")
             && Harness.ServerSaw("ChatMessagePacket {\"sender\":\"Unnamed\",\"message\":\"/kickbots\"}")));

@@ -40,9 +40,13 @@ public class ShopTests
         Assert.Equal(6, CardManager.LoadTexture("data/packs/2.png").width);
 
         // The first load has no saved checksum, the second saves the server's, so the third reads the images from disk.
+        // The second writes each image whole over a larger one.
+        long size = new FileInfo("data/packs/2.png").Length;
+        File.WriteAllBytes("data/packs/2.png", new byte[size + 100]);
         Harness.Run("click Packs/Back");
         OpenShop();
         Assert.Equal(File.ReadAllText(Path.Combine(Harness.Server().wwwDir, "packs.php@hash=true")), File.ReadAllText("data/packs/check.sum"));
+        Assert.Equal(size, new FileInfo("data/packs/2.png").Length);
         File.WriteAllBytes("data/packs/3.png", new Texture2D(2, 2).EncodeToPNG());
         Harness.Run("click Packs/Back");
         OpenShop();

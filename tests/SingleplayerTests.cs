@@ -1,5 +1,8 @@
 using System.IO;
 using System.Linq;
+using System.Net;
+using System.Net.Sockets;
+using System.Text;
 using UnityEngine;
 using UnityEngine.SceneManagement;
 using UnityEngine.UI;
@@ -153,6 +156,24 @@ public class SingleplayerTests
         Assert.True(Harness.Until(() => Active("Canvas/Menu/Error")));
         Assert.Contains("Connection to the master server failed.", Harness.Show("Canvas/Menu/Error"));
         Assert.Equal("singleplayer", Scene());
+
+        // A master server name that does not resolve shows it too.
+        NetworkController.current.masterServerIp = "master.invalid";
+        Harness.Run("click Canvas/Menu/Error/Close", "click Levels/LevelButton(Clone)#3", "click Enemy/Play");
+        Assert.True(Harness.Until(() => Active("Canvas/Menu/Error")));
+
+        // A custom level's master server answering without a port ends the loading.
+        var master = new TcpListener(IPAddress.Loopback, 0);
+        master.Start();
+        (NetworkController.current.masterServerIp, NetworkController.current.masterServerPort) = ("127.0.0.1", ((IPEndPoint)master.LocalEndpoint).Port);
+        Harness.Run("click ChangeCampaign", "click CustomTab");
+        Play(Entry("My Tour"), 3);
+        var asking = master.AcceptTcpClientAsync();
+        Assert.True(Harness.Until(() => asking.IsCompleted));
+        asking.Result.GetStream().Write(Encoding.UTF8.GetBytes("busy\u0004"));
+        Assert.True(Harness.Until(() => !CustomSceneManager.current.loadingScreen.activeSelf));
+        master.Stop();
+        Harness.Run("click ChangeCampaign", "click DefaultTab", "click " + Default);
 
         int asked = Saw("master:");
         Assert.DoesNotContain("error", Harness.Run("click Levels/LevelButton(Clone)", "click Enemy/Play"));

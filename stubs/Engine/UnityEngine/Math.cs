@@ -232,6 +232,7 @@ namespace UnityEngine
         public static float Clamp01(float v) => Clamp(v, 0f, 1f);
         // Math.Round rounds halves to even, as the engine does.
         public static int RoundToInt(float f) => (int)Math.Round(f);
+        public static int CeilToInt(float f) => (int)Math.Ceiling(f);
         public static float Max(float a, float b) => a > b ? a : b;
         public static float Min(float a, float b) => a < b ? a : b;
     }

@@ -29,7 +29,7 @@ namespace UnityEngine
 
 namespace UnityEngine.Networking
 {
-    public class UnityWebRequest
+    public class UnityWebRequest : IDisposable
     {
         static readonly HttpClient client = new HttpClient { Timeout = TimeSpan.FromSeconds(10) };
 
@@ -78,6 +78,12 @@ namespace UnityEngine.Networking
                 isNetworkError = true;
                 error = e is TaskCanceledException ? "Request timeout" : e.Message;
             }
+        }
+
+        // Releases the posted form body, as the engine releases its native request.
+        public void Dispose()
+        {
+            content?.Dispose();
         }
     }
 
