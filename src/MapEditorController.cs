@@ -369,6 +369,8 @@ public class MapEditorController : MonoBehaviour
                 return;
             }
 
+            // Set when this frame's click changes a cell's state, so that click only paints it.
+            bool painted = false;
             {
                 // Painting also works while the left mouse is held, so dragging paints every cell
                 // the cursor passes over.
@@ -385,6 +387,7 @@ public class MapEditorController : MonoBehaviour
                             EditorPlatform platform = hit.transform.gameObject.GetComponent<EditorPlatform>();
                             if (platform != null)
                             {
+                                painted = platform.platformState != currentBuildState;
                                 platform.platformState = currentBuildState;
                                 platform.UpdateBlock();
                                 hasChangedSomething = true;
@@ -411,7 +414,7 @@ public class MapEditorController : MonoBehaviour
                                 // Clicking a cell that already has the current state marks it as
                                 // that player's leader spawn. Each state keeps at most one spawn,
                                 // so the previous spawn of that state is cleared first.
-                                if (platform.platformState == currentBuildState)
+                                if (platform.platformState == currentBuildState && !painted)
                                 {
                                     foreach (EditorPlatform platform2 in platforms)
                                     {

@@ -24,11 +24,11 @@ public class MapEditorTests
         Harness.Run(mouse.Select(m => "mouse " + m).ToArray());
     }
 
-    // Base cells and start points for two players.
+    // Base cells and start points for two players: a click paints a cell, a second click on it makes it the start point.
     static void TwoPlayers()
     {
-        Paint("P1B", "-2 -2 left");
-        Paint("P2B", "2 1 left");
+        Paint("P1B", "-2 -2 left", "-2 -2 left");
+        Paint("P2B", "2 1 left", "2 1 left");
     }
 
     static JSONObject Saved(string name) { return new JSONObject(File.ReadAllText("maps/" + name + ".map")); }
@@ -67,6 +67,14 @@ public class MapEditorTests
     }
 
     [Fact]
+    public void PaintingAnotherCellKeepsTheStartPoint()
+    {
+        NewMap("Spawn");
+        Paint("P1B", "0 0 left", "0 0 left", "1 1 left");
+        Assert.Equal((true, false, PlatformState.P1B), (Cell(0, 0).isLeaderSpawn, Cell(1, 1).isLeaderSpawn, Cell(1, 1).platformState));
+    }
+
+    [Fact]
     public void SettingsAreSavedAndEmptyFieldsGetTheirDefaults()
     {
         NewMap("Rules");
@@ -90,7 +98,7 @@ public class MapEditorTests
     {
         NewMap("Bad");
         Paint("P1B", "0 0 left hold", "0 1 release");
-        Paint("P2B", "0 0 left");
+        Paint("P2B", "0 0 left", "0 0 left");
         Paint("B", "1 1 left");
         Harness.Run("click Menu/Save");
         Assert.Contains("\"Please set a start point for player 1.\"", Harness.Show("Error"));
@@ -98,7 +106,7 @@ public class MapEditorTests
         Assert.Contains("\"Please add at least 2 players.\"", Harness.Show("Error"));
         Assert.False(File.Exists("maps/Bad.map"));
         // Build fields are no base: with two players and their start points the map saves.
-        Paint("P1B", "-2 -2 left");
+        Paint("P1B", "-2 -2 left", "-2 -2 left");
         Harness.Run("click Menu/Save");
         Assert.Equal("B", Saved("Bad").GetField("platforms").GetField("1,1").str);
     }
