@@ -1629,6 +1629,7 @@ public class MapEditorController : MonoBehaviour
         {
             Destroy(map_entry.gameObject);
         }
+        platforms.Clear();
 
         mapEditorMode = MapEditorMode.CAMPAIGN;
         // Campaign worlds use the fixed single-player size with no border.
@@ -1947,6 +1948,7 @@ public class MapEditorController : MonoBehaviour
     public void loadCampaign(string campaign, bool is_code = false)
     {
         string campaignName = "";
+        original_file_name = "";
         if (!is_code)
         {
             campaignName = campaign.Substring((campaign_dir + "/").Length);
@@ -2033,9 +2035,9 @@ public class MapEditorController : MonoBehaviour
         {
             if (card_entry.StartsWith(id + "x"))
             {
-                // The more specific patterns are tried first, so the surrounding comma goes with
-                // the entry and the list stays well formed.
-                selectedPreviewButton.cards = selectedPreviewButton.cards.Replace("," + card_entry + ",","").Replace("," + card_entry,"").Replace(card_entry + ",","").Replace(card_entry, "");
+                // The more specific patterns are tried first, so one comma goes with the entry
+                // and the list stays well formed.
+                selectedPreviewButton.cards = selectedPreviewButton.cards.Replace("," + card_entry + ",",",").Replace("," + card_entry,"").Replace(card_entry + ",","").Replace(card_entry, "");
                 UpdateLevelCards();
                 break;
             }

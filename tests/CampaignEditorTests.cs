@@ -45,6 +45,16 @@ public class CampaignEditorTests
     }
 
     [Fact]
+    public void ACampaignAfterAMapHoldsNoneOfTheMapsCells()
+    {
+        Harness.Start();
+        Harness.Run("click MainMenu/MapEditor", "click Menu/NewMap", "set CreatePanel/Width 5", "set CreatePanel/Height 4", "click CreatePanel/Create",
+            "click Menu/NewCampaign", "set CreateCampaignPanel/Name Tour", "click CreateCampaignPanel/Create", "click Tools/Objects", "click Tools/Map");
+        // The engine throws when a tool touches a destroyed cell, so none may stay listed.
+        Assert.Empty(Ed.platforms);
+    }
+
+    [Fact]
     public void EachWorldKeepsItsTerrainObjectsPointsAndArrows()
     {
         NewCampaign();
@@ -105,6 +115,10 @@ public class CampaignEditorTests
         var point = Points().Single();
         Assert.Equal("3x2,0x1", point.cards);
         Assert.Contains("Name  \"Stone Golem x 2\"", Harness.Show("DeckEditor/Cards"));
+        // A loaded deck may hold more cards; removing the middle one keeps one comma.
+        point.cards = "1x1,3x2,0x1";
+        Harness.Run("click LevelEditor/Deck", "click DeckEditor/Cards/CardEntry(Clone)#2/Remove");
+        Assert.Equal("1x1,0x1", point.cards);
         Harness.Run("click DeckEditor/Cards/CardEntry(Clone)/Remove");
         Assert.Equal("0x1", point.cards);
         Harness.Run("click DeckEditor/Cards/CardEntry(Clone)/Remove");
