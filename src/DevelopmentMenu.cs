@@ -47,7 +47,7 @@ public class DevelopmentMenu : MonoBehaviour
             }
             if (repeatInstance.rotateParticleEffect)
             {
-                currentInstance.GetComponentInChildren<ParticleSystem>().startRotation = rotationSlider.value * 45F;
+                currentInstance.GetComponentInChildren<ParticleSystem>().startRotation = rotationSlider.value * 45F * Mathf.Deg2Rad;
             }
         }
     }

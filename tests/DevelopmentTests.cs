@@ -35,7 +35,7 @@ public class DevelopmentTests
         Harness.Run("set Rotation 2", "set AttackEffects FIRE");
         var first = Assert.Single(Preview().Cast<Transform>());
         Assert.Equal(90f, first.eulerAngles.y, 3);
-        Assert.Equal(90f, first.GetComponentInChildren<ParticleSystem>().startRotation);
+        Assert.Equal(Mathf.PI / 2, first.GetComponentInChildren<ParticleSystem>().startRotation, 3);
         Assert.Equal(2f, first.GetComponent<DestroyAfter>().time_to_destroy);
         Harness.Run("wait 2.1");
         var second = Assert.Single(Preview().Cast<Transform>());

@@ -119,7 +119,7 @@ namespace UnityEngine
     public class ParticleSystem : Component
     {
         internal bool looping = true;
-        public float startRotation;
+        public float startRotation; // radians, as the engine measures it
         [NonSerialized] bool playing;
 
         public bool isPlaying => playing;
