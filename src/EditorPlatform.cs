@@ -94,6 +94,10 @@ public class EditorPlatform : MonoBehaviour
 
         if (isLeaderSpawn)
         {
+            foreach (Transform item in transform)
+            {
+                Destroy(item.gameObject);
+            }
             // Crown is a display copy; its BossLife and children are removed so it has no game
             // logic.
             GameObject king = Instantiate(MapEditorController.current.crownObject, transform);

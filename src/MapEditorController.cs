@@ -1492,6 +1492,7 @@ public class MapEditorController : MonoBehaviour
             }
             
         }
+        www.Dispose();
 
         shareInProgress.gameObject.SetActive(false);
         shareCompleted.gameObject.SetActive(true);
@@ -1524,6 +1525,7 @@ public class MapEditorController : MonoBehaviour
             }
             
         }
+        www.Dispose();
     }
 
     public void hideSharePanel()

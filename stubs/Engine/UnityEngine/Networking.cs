@@ -29,7 +29,7 @@ namespace UnityEngine
 
 namespace UnityEngine.Networking
 {
-    public class UnityWebRequest
+    public class UnityWebRequest : IDisposable
     {
         static readonly HttpClient client = new HttpClient { Timeout = TimeSpan.FromSeconds(10) };
 
@@ -56,6 +56,9 @@ namespace UnityEngine.Networking
         {
             return new UnityWebRequestAsyncOperation { task = Task.Run(Send) };
         }
+
+        // The engine frees the request's native buffers here; the stand-in has only the body.
+        public void Dispose() { content?.Dispose(); }
 
         async Task Send()
         {
