@@ -81,6 +81,7 @@ public class DevelopmentMenu : MonoBehaviour
     public void AttackEffectSelected()
     {
         clearSpawned();
+        repeatInstance = null;
         foreach (AttackEffect effect in CardManager.current.attackEffects)
         {
             // The first effect whose name matches the selected label is used.
@@ -144,6 +145,7 @@ public class DevelopmentMenu : MonoBehaviour
         // Index 0 is "None" and spawns nothing.
         if (customSelection.value > 0)
         {
+            clearSpawned();
             Texture2D tex = CardManager.LoadTexture("custom/" + customSelection.options[customSelection.value].text);
             currentInstance = Instantiate(unitPrefab, parent);
             currentInstance.transform.localPosition = Vector3.zero;
