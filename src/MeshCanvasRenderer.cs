@@ -19,9 +19,8 @@ public class MeshCanvasRenderer : MonoBehaviour
         GameObject renderCamera = new GameObject();
         Camera cam = renderCamera.AddComponent<Camera>();
         cam.backgroundColor = new Color(0, 0, 0, 0);
-        // Nothing is cleared, so the render texture's initial content is the background keyed out
-        // below.
-        cam.clearFlags = CameraClearFlags.Nothing;
+        // The render texture is cleared to the transparent background, which is keyed out below.
+        cam.clearFlags = CameraClearFlags.SolidColor;
 
         texture = new RenderTexture((int)size.x, (int)size.y, 24);
 
@@ -40,6 +39,7 @@ public class MeshCanvasRenderer : MonoBehaviour
         Rect rect = new Rect(0, 0, texture.width, texture.height);
         RenderTexture.active = texture;
         cardTexture.ReadPixels(rect, 0, 0);
+        RenderTexture.active = null;
         
         Color32[] pixels = cardTexture.GetPixels32();
         // The corner pixel is taken as background; every pixel of exactly that colour becomes
@@ -59,8 +59,9 @@ public class MeshCanvasRenderer : MonoBehaviour
 
         GetComponent<Image>().sprite = Sprite.Create(cardTexture, new Rect(0, 0, cardTexture.width, cardTexture.height), new Vector2(0.5f, 0.5f));
 
-        // Both temporaries are removed immediately since the sprite already holds the pixels.
+        // The temporaries are removed immediately since the sprite already holds the pixels.
         DestroyImmediate(renderClone.gameObject);
         DestroyImmediate(renderCamera.gameObject);
+        DestroyImmediate(texture);
     }
 }
