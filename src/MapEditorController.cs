@@ -369,6 +369,8 @@ public class MapEditorController : MonoBehaviour
                 return;
             }
 
+            // Set when this frame's click changes a cell's state, so that click only paints it.
+            bool painted = false;
             {
                 // Painting also works while the left mouse is held, so dragging paints every cell
                 // the cursor passes over.
@@ -385,6 +387,7 @@ public class MapEditorController : MonoBehaviour
                             EditorPlatform platform = hit.transform.gameObject.GetComponent<EditorPlatform>();
                             if (platform != null)
                             {
+                                painted = platform.platformState != currentBuildState;
                                 platform.platformState = currentBuildState;
                                 platform.UpdateBlock();
                                 hasChangedSomething = true;
@@ -411,7 +414,7 @@ public class MapEditorController : MonoBehaviour
                                 // Clicking a cell that already has the current state marks it as
                                 // that player's leader spawn. Each state keeps at most one spawn,
                                 // so the previous spawn of that state is cleared first.
-                                if (platform.platformState == currentBuildState)
+                                if (platform.platformState == currentBuildState && !painted)
                                 {
                                     foreach (EditorPlatform platform2 in platforms)
                                     {
@@ -1489,6 +1492,7 @@ public class MapEditorController : MonoBehaviour
             }
             
         }
+        www.Dispose();
 
         shareInProgress.gameObject.SetActive(false);
         shareCompleted.gameObject.SetActive(true);
@@ -1521,6 +1525,7 @@ public class MapEditorController : MonoBehaviour
             }
             
         }
+        www.Dispose();
     }
 
     public void hideSharePanel()
@@ -1626,6 +1631,7 @@ public class MapEditorController : MonoBehaviour
         {
             Destroy(map_entry.gameObject);
         }
+        platforms.Clear();
 
         mapEditorMode = MapEditorMode.CAMPAIGN;
         // Campaign worlds use the fixed single-player size with no border.
@@ -1944,6 +1950,7 @@ public class MapEditorController : MonoBehaviour
     public void loadCampaign(string campaign, bool is_code = false)
     {
         string campaignName = "";
+        original_file_name = "";
         if (!is_code)
         {
             campaignName = campaign.Substring((campaign_dir + "/").Length);
@@ -2030,9 +2037,9 @@ public class MapEditorController : MonoBehaviour
         {
             if (card_entry.StartsWith(id + "x"))
             {
-                // The more specific patterns are tried first, so the surrounding comma goes with
-                // the entry and the list stays well formed.
-                selectedPreviewButton.cards = selectedPreviewButton.cards.Replace("," + card_entry + ",","").Replace("," + card_entry,"").Replace(card_entry + ",","").Replace(card_entry, "");
+                // The more specific patterns are tried first, so one comma goes with the entry
+                // and the list stays well formed.
+                selectedPreviewButton.cards = selectedPreviewButton.cards.Replace("," + card_entry + ",",",").Replace("," + card_entry,"").Replace(card_entry + ",","").Replace(card_entry, "");
                 UpdateLevelCards();
                 break;
             }

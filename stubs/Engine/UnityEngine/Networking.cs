@@ -57,6 +57,9 @@ namespace UnityEngine.Networking
             return new UnityWebRequestAsyncOperation { task = Task.Run(Send) };
         }
 
+        // The engine frees the request's native buffers here; the stand-in has only the body.
+        public void Dispose() { content?.Dispose(); }
+
         async Task Send()
         {
             try
