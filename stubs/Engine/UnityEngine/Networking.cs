@@ -82,12 +82,6 @@ namespace UnityEngine.Networking
                 error = e is TaskCanceledException ? "Request timeout" : e.Message;
             }
         }
-
-        // Releases the posted form body, as the engine releases its native request.
-        public void Dispose()
-        {
-            content?.Dispose();
-        }
     }
 
     public class UnityWebRequestAsyncOperation : AsyncOperation
