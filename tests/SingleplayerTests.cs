@@ -168,9 +168,8 @@ public class SingleplayerTests
         (NetworkController.current.masterServerIp, NetworkController.current.masterServerPort) = ("127.0.0.1", ((IPEndPoint)master.LocalEndpoint).Port);
         Harness.Run("click ChangeCampaign", "click CustomTab");
         Play(Entry("My Tour"), 3);
-        var asking = master.AcceptTcpClientAsync();
-        Assert.True(Harness.Until(() => asking.IsCompleted));
-        asking.Result.GetStream().Write(Encoding.UTF8.GetBytes("busy\u0004"));
+        Assert.True(Harness.Until(() => master.Pending()));
+        master.AcceptTcpClient().GetStream().Write(Encoding.UTF8.GetBytes("busy\u0004"));
         Assert.True(Harness.Until(() => !CustomSceneManager.current.loadingScreen.activeSelf));
         master.Stop();
         Harness.Run("click ChangeCampaign", "click DefaultTab", "click " + Default);
