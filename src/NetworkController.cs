@@ -253,7 +253,6 @@ public class NetworkController : MonoBehaviour
         {
             // Any failure, from name resolution to a reply without a colon, shows the error panel,
             // which also hides the loading screen.
-            TcpSocket s;
             try
             {
                 string ip = masterServerIp;
@@ -266,7 +265,7 @@ public class NetworkController : MonoBehaviour
                     }
                 }
 
-                s = new TcpSocket(ip, masterServerPort);
+                TcpSocket s = new TcpSocket(ip, masterServerPort);
                 // The literal 4 is passed to the packet as the third constructor argument.
                 s.Send(new CreateMultiplayerServerPacket(Userdata.current.username, password, 4));
                 string[] server_data = s.readLine().Split(':');
@@ -277,7 +276,6 @@ public class NetworkController : MonoBehaviour
             catch
             {
                 UnityMainThreadDispatcher.Instance().Enqueue(() => { MainMenuController.current.showErrorPanel(Translator.getTranslation("canvas.errorpanel.errormessage")); });
-                return;
             }
         }).Start();
     }
