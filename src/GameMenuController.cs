@@ -16,7 +16,7 @@ public class GameMenuController : MonoBehaviour
     public static GameMenuController current = null;
     public Phases currentPlayerPhase = Phases.DRAW_PHASE;
     public Dictionary<GameObject, int> removeAtRound = new Dictionary<GameObject, int>();
-    public Dictionary<GameObject, UnityEngine.Vector2> trap_effects = new Dictionary<GameObject, UnityEngine.Vector2>();
+    public Dictionary<GameObject, Vector2> trap_effects = new Dictionary<GameObject, Vector2>();
 
     // Lobby Menu
     public Transform lobby_panel, game_panel, end_panel, settings_panel; // ref to menu panels to show and hide
@@ -148,8 +148,8 @@ public class GameMenuController : MonoBehaviour
         {
             // Paths are added to maps without clearing it, so this must run only once;
             // openMapSelection guards that with loadedMaps.
-            string[] maps = Directory.GetFiles(map_dir, "*.map", SearchOption.TopDirectoryOnly);
-            foreach (var map in maps)
+            string[] mapFiles = Directory.GetFiles(map_dir, "*.map", SearchOption.TopDirectoryOnly);
+            foreach (var map in mapFiles)
             {
                 this.maps.Add(map);
                 // setup entry
@@ -176,16 +176,16 @@ public class GameMenuController : MonoBehaviour
             yield return new WaitForEndOfFrame();
             int n = 0;
             // Empty lines, such as the one after a closing newline, are skipped.
-            string[] decks = www.downloadHandler.text.Split(new[] { '\n' }, StringSplitOptions.RemoveEmptyEntries);
-            foreach (var deckEntry in decks)
+            string[] aiLines = www.downloadHandler.text.Split(new[] { '\n' }, StringSplitOptions.RemoveEmptyEntries);
+            foreach (var aiLine in aiLines)
             {
                 // A line with fewer than three fields throws here and stops the rest of the list
                 // from loading.
-                string[] deckData = deckEntry.Split('\t'); // 0 level, 1 name, 2 iq
+                string[] aiData = aiLine.Split('\t'); // 0 level, 1 name, 2 iq
 
                 // add to Dropdown
-                aiSelection.options.Add(new Dropdown.OptionData(deckData[1] + " (IQ " + deckData[2] + ")"));
-                aiSelectionToLevel.Add(n, deckData[0]);
+                aiSelection.options.Add(new Dropdown.OptionData(aiData[1] + " (IQ " + aiData[2] + ")"));
+                aiSelectionToLevel.Add(n, aiData[0]);
                 n++;
             }
         }
@@ -322,7 +322,7 @@ public class GameMenuController : MonoBehaviour
     {
         build_credits_text.text = ClientController.current.build_credits + " / " + ClientController.current.max_build_credits;
         // Gives a 0 to 1 fill ratio; if max_build_credits is 0 this becomes NaN or infinity.
-        build_credits_fill.fillAmount = (((float)ClientController.current.build_credits) / (float)ClientController.current.max_build_credits);
+        build_credits_fill.fillAmount = (float)ClientController.current.build_credits / ClientController.current.max_build_credits;
     }
 
     public void updateEnergyDisplay()
@@ -484,8 +484,6 @@ public class GameMenuController : MonoBehaviour
             // The reply is tab separated, with the pack name at index 1 and the image data at
             // index 2.
             string[] pack = www.downloadHandler.text.Split('\t');
-            // parse packname, image
-            Byte[] texture = Convert.FromBase64String(pack[2].Replace("data:image/png;base64,", ""));
             // setup
             CardPack display = packUnlock.GetComponentInChildren<CardPack>();
             display.load(id, pack[1], pack[2], 0, "", 1, pack_only_unlock);
@@ -521,9 +519,9 @@ public class GameMenuController : MonoBehaviour
                 dropCardText.text = String.Format(Translator.getMiscTranslation("card_hand_limit_reached.multiple"), cards_to_discard);
         } else
         {
-            // Once the hand is within the limit, the turn moves on only if the player is in phase
-            // 0.
-            RequestNextTurnIfPhase(0);
+            // Once the hand is within the limit, the turn moves on only if the player is in the
+            // START phase.
+            RequestNextTurnIfPhase((int)Phases.START);
         }
     }
 

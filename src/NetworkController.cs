@@ -164,10 +164,10 @@ public class NetworkController : MonoBehaviour
                     }
                 }
 
-                TcpSocket s = new TcpSocket(ip, masterServerPort);
-                s.Send(new CreateCustomSingleplayerServerPacket(cards, level, boss_monster, map, intelligence));
-                string[] server_data = s.readLine().Split(':');
-                s.close();
+                TcpSocket masterSocket = new TcpSocket(ip, masterServerPort);
+                masterSocket.Send(new CreateCustomSingleplayerServerPacket(cards, level, boss_monster, map, intelligence));
+                string[] server_data = masterSocket.readLine().Split(':');
+                masterSocket.close();
                 int server_port = int.Parse(server_data[1]);
                 UnityMainThreadDispatcher.Instance().Enqueue(() => { JoinServer(server_data[0], server_port); });
             }
@@ -209,12 +209,12 @@ public class NetworkController : MonoBehaviour
                     }
                 }
 
-                TcpSocket s = new TcpSocket(ip, masterServerPort);
+                TcpSocket masterSocket = new TcpSocket(ip, masterServerPort);
                 // The save-state identifier is sent so the master server can start the level from
                 // the stored singleplayer progress.
-                s.Send(new CreateSingleplayerServerPacket(SingleplayerManager.current.loadStateIdentifier, level));
-                string[] server_data = s.readLine().Split(':');
-                s.close();
+                masterSocket.Send(new CreateSingleplayerServerPacket(SingleplayerManager.current.loadStateIdentifier, level));
+                string[] server_data = masterSocket.readLine().Split(':');
+                masterSocket.close();
                 int server_port = int.Parse(server_data[1]);
                 UnityMainThreadDispatcher.Instance().Enqueue(() => { JoinServer(server_data[0], server_port); });
             }
@@ -265,11 +265,10 @@ public class NetworkController : MonoBehaviour
                     }
                 }
 
-                TcpSocket s = new TcpSocket(ip, masterServerPort);
-                // The literal 4 is passed to the packet as the third constructor argument.
-                s.Send(new CreateMultiplayerServerPacket(Userdata.current.username, password, 4));
-                string[] server_data = s.readLine().Split(':');
-                s.close();
+                TcpSocket masterSocket = new TcpSocket(ip, masterServerPort);
+                masterSocket.Send(new CreateMultiplayerServerPacket(Userdata.current.username, password, 4));
+                string[] server_data = masterSocket.readLine().Split(':');
+                masterSocket.close();
                 int server_port = int.Parse(server_data[1]);
                 UnityMainThreadDispatcher.Instance().Enqueue(() => { JoinServer(server_data[0], server_port); });
             }
@@ -459,12 +458,12 @@ public class NetworkController : MonoBehaviour
                             // Every client in the list gets a new UserInfo object; rows that
                             // already exist are not cleared here, so a repeated list adds
                             // duplicate rows.
-                            foreach (var packet_c in packet.clients)
+                            foreach (var client in packet.clients)
                             {
-                                string name = packet_c.username;
+                                string name = client.username;
                                 try
                                 {
-                                    int card_id = int.Parse(packet_c.username);
+                                    int card_id = int.Parse(client.username);
                                     if (CardManager.current.all_cards.ContainsKey(card_id))
                                         name = CardManager.current.all_cards[card_id].CardName;
                                 }
@@ -473,9 +472,9 @@ public class NetworkController : MonoBehaviour
 
                                 // The ready flag is set before setClientInfo, so any display that
                                 // setClientInfo builds already shows the received state.
-                                userInfo.isReady = packet_c.isReady;
+                                userInfo.isReady = client.isReady;
 
-                                userInfo.setClientInfo(packet_c.id, packet_c.steam_id, name, packet_c.team, packet_c.playernum, packet_c.userlevel);
+                                userInfo.setClientInfo(client.id, client.steam_id, name, client.team, client.playernum, client.userlevel);
                                 if (userInfo.player_id == ClientController.current.player_id)
                                 {
                                     ClientController.current.player_num = userInfo.playernum;
@@ -806,8 +805,7 @@ public class NetworkController : MonoBehaviour
                             List<GameObject> toDestory = new List<GameObject>();
                             foreach (var entry in GameMenuController.current.trap_effects)
                             {
-                                Vector2 vpos = entry.Value;
-                                if (vpos.Equals(position))
+                                if (entry.Value.Equals(position))
                                 {
                                     Destroy(entry.Key);
                                     toDestory.Add(entry.Key);
@@ -1176,6 +1174,6 @@ public class NetworkController : MonoBehaviour
     {
         yield return new WaitForSeconds(1f);
         if (ClientController.isMyTurn)
-            GameMenuController.current.RequestNextTurnIfPhase(1);
+            GameMenuController.current.RequestNextTurnIfPhase((int)Phases.DRAW_PHASE);
     }
 }

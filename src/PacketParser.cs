@@ -16,12 +16,11 @@ public class PacketParser
         // here.
         if(str_split.Length == 2)
         {
-            string packet = str_split[0];
-            string json_str = str_split[1];
+            string typeName = str_split[0];
             // Each case string must match the C# class name exactly, because Packet.ToString
             // writes GetType. A renamed class therefore stops parsing until its case is changed as
             // well. Every packet type needs a case here, or the receiver drops it silently.
-            switch (packet)
+            switch (typeName)
             {
                 case "AiReactionPacket":
                     // JsonUtility creates the object without running the constructor, so field

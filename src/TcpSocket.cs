@@ -87,7 +87,7 @@ public class TcpSocket
     {
         String send = buffer + str + packet_end_indicator;
         buffer = "";
-        Byte[] data = System.Text.Encoding.UTF8.GetBytes(send);
+        Byte[] data = Encoding.UTF8.GetBytes(send);
         stream.Write(data, 0, data.Length);
         stream.Flush();
     }
@@ -167,10 +167,10 @@ public class TcpSocket
         {
             if(e is SocketException || e is IOException)
             {
-                bool game = this == NetworkController.current.gamesocket;
+                bool isGameSocket = this == NetworkController.current.gamesocket;
                 NetworkController.current.ReconnectWithSessionKey();
                 // The game socket's resend goes through the connection ReconnectWithSessionKey made.
-                (game ? NetworkController.current.gamesocket : this).writeLine(packet.ToString());
+                (isGameSocket ? NetworkController.current.gamesocket : this).writeLine(packet.ToString());
             }
         }
     }

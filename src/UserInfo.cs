@@ -193,17 +193,16 @@ public class UserInfo : MonoBehaviour
     {
         // A null or zero-sized texture from the platform client falls back to the public profile
         // XML.
-        Texture2D tempimage = SteamToggle.GetSteamImageAsTexture2D(steamid);
-        if (tempimage != null) //if not null
+        Texture2D avatarTexture = SteamToggle.GetSteamImageAsTexture2D(steamid);
+        if (avatarTexture != null) //if not null
         {
             //empty image
-            if (tempimage.width == 0 || tempimage.height == 0)
+            if (avatarTexture.width == 0 || avatarTexture.height == 0)
             {
                 StartCoroutine(updateImageViaWeb(steamid));
                 return;
             }
-            Sprite temp = Sprite.Create(tempimage, new Rect(0.0f, 0.0f, tempimage.width, tempimage.height), new Vector2(0.5f, 0.5f), 100.0f);
-            image.sprite = temp;
+            image.sprite = Sprite.Create(avatarTexture, new Rect(0.0f, 0.0f, avatarTexture.width, avatarTexture.height), new Vector2(0.5f, 0.5f), 100.0f);
             image.GetComponent<RectTransform>().anchorMin = Vector2.zero;
             image.GetComponent<RectTransform>().anchorMax = Vector2.one;
             image.GetComponent<RectTransform>().sizeDelta = Vector2.zero;
@@ -243,10 +242,9 @@ public class UserInfo : MonoBehaviour
         webRequest = UnityWebRequestTexture.GetTexture(url);
         yield return webRequest.SendWebRequest();
         //set players image for one lobby menu
-        Texture2D tempimage = ((DownloadHandlerTexture)webRequest.downloadHandler).texture;
+        Texture2D avatarTexture = ((DownloadHandlerTexture)webRequest.downloadHandler).texture;
         webRequest.Dispose();
-        Sprite temp = Sprite.Create(tempimage, new Rect(0.0f, 0.0f, tempimage.width, tempimage.height), new Vector2(0.5f, 0.5f), 100.0f);
-        image.sprite = temp;
+        image.sprite = Sprite.Create(avatarTexture, new Rect(0.0f, 0.0f, avatarTexture.width, avatarTexture.height), new Vector2(0.5f, 0.5f), 100.0f);
         image.GetComponent<RectTransform>().anchorMin = Vector2.zero;
         image.GetComponent<RectTransform>().anchorMax = Vector2.one;
         image.GetComponent<RectTransform>().sizeDelta = Vector2.zero;
@@ -289,8 +287,7 @@ public class UserInfo : MonoBehaviour
 
     public void kickPlayer()
     {
-        DropKickPacket data = new DropKickPacket(player_id);
-        NetworkController.current.gamesocket.Send(data);
+        NetworkController.current.gamesocket.Send(new DropKickPacket(player_id));
     }
 
 }

@@ -38,8 +38,7 @@ public class Userdata : MonoBehaviour {
     public string steamId {
         get {
             try {
-                CSteamID sid = SteamUser.GetSteamID();
-                return sid.ToString();
+                return SteamUser.GetSteamID().ToString();
             } catch (InvalidOperationException) {
                 return "";
             }
@@ -62,15 +61,15 @@ public class Userdata : MonoBehaviour {
         // from the device.
         if (SteamToggle.isOn) {
             try {
-                username = Steamworks.SteamFriends.GetPersonaName();
+                username = SteamFriends.GetPersonaName();
                 userid = SteamUser.GetSteamID().ToString();
             } catch (InvalidOperationException) {
                 username = ini.GetOption("username", "Unnamed");
-                userid = SystemInfo.deviceUniqueIdentifier.ToString();
+                userid = SystemInfo.deviceUniqueIdentifier;
             }
         } else {
             username = ini.GetOption("username", "Unnamed");
-            userid = SystemInfo.deviceUniqueIdentifier.ToString();
+            userid = SystemInfo.deviceUniqueIdentifier;
         }
         //Username could contain exotic characters that does not render anymore
         username = Regex.Replace(username, @"[^\u0000-\u007F]", string.Empty);

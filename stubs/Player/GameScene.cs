@@ -138,9 +138,9 @@ public static class GameScene
         menu.phase_panel = Obj<Image>("Phases", panel).transform;
         foreach (var phase in new[] { "Draw", "Plan", "Attack", "Plan2", "End" })
             Image(phase, menu.phase_panel, Blank(phase.ToLower() + " phase"));
-        Button("EndPlanning", menu.phase_panel, "End planning", menu, "RequestNextTurnIfPhase", 2);
-        Button("EndAttack", menu.phase_panel, "End attack", menu, "RequestNextTurnIfPhase", 3);
-        Button("EndTurn", menu.phase_panel, "End turn", menu, "RequestNextTurnIfPhaseIsHigher", 4);
+        Button("EndPlanning", menu.phase_panel, "End planning", menu, "RequestNextTurnIfPhase", (int)Phases.PLAN_PHASE_1);
+        Button("EndAttack", menu.phase_panel, "End attack", menu, "RequestNextTurnIfPhase", (int)Phases.ATTACK_PHASE);
+        Button("EndTurn", menu.phase_panel, "End turn", menu, "RequestNextTurnIfPhaseIsHigher", (int)Phases.PLAN_PHASE_2);
 
         menu.energyBar = Obj<LoadingBar>("Energy", panel);
         menu.energyBar.fill = Image("Fill", menu.energyBar.transform);
