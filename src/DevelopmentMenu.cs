@@ -16,7 +16,7 @@ public class DevelopmentMenu : MonoBehaviour
 
     public Slider sizeSlider;
 
-    private AttackEffect repeatInstance;
+    private AttackEffect repeatEffect;
     private GameObject currentInstance;
 
     public GameObject unitPrefab;
@@ -35,9 +35,9 @@ public class DevelopmentMenu : MonoBehaviour
     /// </summary>
     void FixedUpdate()
     {
-        if ((currentInstance == null) && repeatInstance != null)
+        if ((currentInstance == null) && repeatEffect != null)
         {
-            currentInstance = Instantiate(repeatInstance.effectPrefab, parent);
+            currentInstance = Instantiate(repeatEffect.effectPrefab, parent);
             currentInstance.transform.localPosition = Vector3.zero;
             // Each slider step is 45 degrees, e.g. value 2 turns the effect 90 degrees.
             currentInstance.transform.eulerAngles = new Vector3(0, rotationSlider.value * 45F, 0);
@@ -45,7 +45,7 @@ public class DevelopmentMenu : MonoBehaviour
             {
                 currentInstance.GetComponent<DestroyAfter>().time_to_destroy = 2F;
             }
-            if (repeatInstance.rotateParticleEffect)
+            if (repeatEffect.rotateParticleEffect)
             {
                 currentInstance.GetComponentInChildren<ParticleSystem>().startRotation = rotationSlider.value * 45F * Mathf.Deg2Rad;
             }
@@ -81,13 +81,13 @@ public class DevelopmentMenu : MonoBehaviour
     public void AttackEffectSelected()
     {
         clearSpawned();
-        repeatInstance = null;
+        repeatEffect = null;
         foreach (AttackEffect effect in CardManager.current.attackEffects)
         {
             // The first effect whose name matches the selected label is used.
             if (effect.effectName.Equals(attackEffects.options[attackEffects.value].text))
             {
-                repeatInstance = effect;
+                repeatEffect = effect;
                 // Removing the running instance makes FixedUpdate spawn the new effect on its next
                 // step.
                 Destroy(currentInstance);
@@ -110,7 +110,7 @@ public class DevelopmentMenu : MonoBehaviour
     public void MonsterSelected()
     {
         clearSpawned();
-        repeatInstance = null;
+        repeatEffect = null;
         currentInstance = Instantiate(unitPrefab, parent);
         currentInstance.transform.localPosition = Vector3.zero;
         foreach (var card in CardManager.current.all_cards)

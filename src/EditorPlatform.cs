@@ -100,9 +100,9 @@ public class EditorPlatform : MonoBehaviour
             }
             // Crown is a display copy; its BossLife and children are removed so it has no game
             // logic.
-            GameObject king = Instantiate(MapEditorController.current.crownObject, transform);
-            Destroy(king.GetComponent<BossLife>());
-            foreach (Transform item in king.transform)
+            GameObject crown = Instantiate(MapEditorController.current.crownObject, transform);
+            Destroy(crown.GetComponent<BossLife>());
+            foreach (Transform item in crown.transform)
             {
                 Destroy(item.gameObject);
             }
@@ -117,8 +117,8 @@ public class EditorPlatform : MonoBehaviour
             }
             if (platformState.ToString().StartsWith("C"))
             {
-                var tmpObj = Instantiate(MapEditorController.current.flagObject, transform);
-                tmpObj.GetComponent<SpriteRenderer>().color = GetComponent<MeshRenderer>().material.color;
+                var flag = Instantiate(MapEditorController.current.flagObject, transform);
+                flag.GetComponent<SpriteRenderer>().color = GetComponent<MeshRenderer>().material.color;
             }
         }
     }

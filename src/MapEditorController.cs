@@ -89,7 +89,7 @@ public class MapEditorController : MonoBehaviour
 
     public Color[] team_colors;
 
-    private string map_to_delete = "";
+    private string file_to_delete = "";
 
     public Transform sharePanel;
     public Transform shareConfirm;
@@ -193,41 +193,41 @@ public class MapEditorController : MonoBehaviour
         hideAllPanels();
 
         {
-            editMapNameField.onEndEdit.AddListener(new UnityEngine.Events.UnityAction<string>((string a) => {
+            editMapNameField.onEndEdit.AddListener((string a) => {
                 mapNameDisplay.text = editMapNameField.text;
-            }));
+            });
         }
 
         {
-            editCampaignNameField.onEndEdit.AddListener(new UnityEngine.Events.UnityAction<string>((string a) => {
+            editCampaignNameField.onEndEdit.AddListener((string a) => {
                 mapNameDisplay.text = editCampaignNameField.text;
                 campaignData.CampaignName = editCampaignNameField.text;
-            }));
+            });
         }
 
         {
-            editWorldNameField.onEndEdit.AddListener(new UnityEngine.Events.UnityAction<string>((string a) => {
+            editWorldNameField.onEndEdit.AddListener((string a) => {
                 worldListEditor.elements[currentCampaignWorldIndex] = editWorldNameField.text;
                 worldListEditor.UpdateElement();
-            }));
+            });
         }
 
         {
-            worldListEditor.whenItemClicked.AddListener(new UnityEngine.Events.UnityAction<int>(( int index ) => {
+            worldListEditor.whenItemClicked.AddListener(( int index ) => {
                 SwitchToWorld(index);
-            }));
+            });
         }
 
         {
-            worldListEditor.whenItemAdded.AddListener(new UnityEngine.Events.UnityAction<int>(( int index ) => {
+            worldListEditor.whenItemAdded.AddListener(( int index ) => {
                 AddWorld();
-            }));
+            });
         }
 
         {
-            worldListEditor.whenItemDeleted.AddListener(new UnityEngine.Events.UnityAction<int>(( int index ) => {
+            worldListEditor.whenItemDeleted.AddListener(( int index ) => {
                 DeleteWorld(index);
-            }));
+            });
         }
     }
 
@@ -264,7 +264,7 @@ public class MapEditorController : MonoBehaviour
                             if (!TouchHelper.isOverMenuItem)
                             {
                                 GameObject new_preview_button = Instantiate(levelSelectionButton, levelButtonsParent);
-                                new_preview_button.transform.position = levelSelectionBuildPreview.transform.position;
+                                new_preview_button.transform.position = levelSelectionBuildPreview.position;
                             }
                         }
 
@@ -416,12 +416,12 @@ public class MapEditorController : MonoBehaviour
                                 // so the previous spawn of that state is cleared first.
                                 if (platform.platformState == currentBuildState && !painted)
                                 {
-                                    foreach (EditorPlatform platform2 in platforms)
+                                    foreach (EditorPlatform other in platforms)
                                     {
-                                        if (platform2.platformState == currentBuildState && platform2.isLeaderSpawn)
+                                        if (other.platformState == currentBuildState && other.isLeaderSpawn)
                                         {
-                                            platform2.isLeaderSpawn = false;
-                                            platform2.UpdateBlock();
+                                            other.isLeaderSpawn = false;
+                                            other.UpdateBlock();
                                         }
                                     }
 
@@ -477,7 +477,7 @@ public class MapEditorController : MonoBehaviour
 
         // Preview footprint is a tenth of the cell count per axis because a default plane spans
         // ten units. For example, width 60 and border 10 give an X scale of 7.
-        borderPreview.transform.localScale = new Vector3((width / 10f + border / 10f), 0, (height / 10f + border / 10f));
+        borderPreview.localScale = new Vector3((width / 10f + border / 10f), 0, (height / 10f + border / 10f));
 
         GenerateMap();
     }
@@ -489,7 +489,7 @@ public class MapEditorController : MonoBehaviour
         // Destroy is deferred until the end of the frame, so the old children stay in the
         // hierarchy this frame. The platforms list is cleared explicitly below so that it never
         // points at doomed cells.
-        foreach (Transform child in mapObjectParent.transform)
+        foreach (Transform child in mapObjectParent)
         {
             GameObject.Destroy(child.gameObject);
         }
@@ -516,14 +516,14 @@ public class MapEditorController : MonoBehaviour
         // has one more cell on the negative side. For example, width 5 gives -2..2 and width 4
         // gives -2..1.
         int halfWidth = width / 2;
-        int halfHeigth = height / 2;
+        int halfHeight = height / 2;
 
-        int halfWidth2 = (width / 2 + width % 2);
-        int halfHeigth2 = (height / 2 + height % 2);
+        int halfWidthUp = (width / 2 + width % 2);
+        int halfHeightUp = (height / 2 + height % 2);
 
-        for (int i = -halfWidth; i < halfWidth2; i++)
+        for (int i = -halfWidth; i < halfWidthUp; i++)
         {
-            for (int j = -halfHeigth; j < halfHeigth2; j++)
+            for (int j = -halfHeight; j < halfHeightUp; j++)
             {
                 GameObject platformClone = Instantiate(platformPrefab, mapHolder);
                 platformClone.transform.localPosition = new Vector3(i, 0, j);
@@ -532,7 +532,7 @@ public class MapEditorController : MonoBehaviour
             }
         }
 
-        borderPreview.transform.localScale = new Vector3((width / 10f + border / 10f), 0, (height / 10f + border / 10f));
+        borderPreview.localScale = new Vector3((width / 10f + border / 10f), 0, (height / 10f + border / 10f));
     }
 
     public void saveMap(bool forceSave)
@@ -561,13 +561,13 @@ public class MapEditorController : MonoBehaviour
             bool hasThirdLeader = false;
             bool hasFourthLeader = false;
 
-            JSONObject obj = new JSONObject(JSONObject.Type.OBJECT);
+            JSONObject mapJson = new JSONObject(JSONObject.Type.OBJECT);
             
-            obj.AddField("map_version",1f);
-            obj.AddField("name",editMapNameField.text);
-            obj.AddField("width",width);
-            obj.AddField("height",height);
-            obj.AddField("border",border);
+            mapJson.AddField("map_version",1f);
+            mapJson.AddField("name",editMapNameField.text);
+            mapJson.AddField("width",width);
+            mapJson.AddField("height",height);
+            mapJson.AddField("border",border);
 
             // Empty rule fields are filled with defaults before writing. The fields are changed in
             // place, so the UI then shows what was saved.
@@ -599,19 +599,19 @@ public class MapEditorController : MonoBehaviour
                 cardStartAmount.text = "6";
             }
 
-            obj.AddField("max_energy", maxEnergy.text);
-            obj.AddField("energy_per_round", energyPerRound.text);
-            obj.AddField("max_build_credits", maxBuildCredits.text);
+            mapJson.AddField("max_energy", maxEnergy.text);
+            mapJson.AddField("energy_per_round", energyPerRound.text);
+            mapJson.AddField("max_build_credits", maxBuildCredits.text);
             // The "build_credtis_per_round" key spelling has to match the key that loadMap reads.
-            obj.AddField("build_credtis_per_round", string.Join(",",buildCreditsPerRound.elements));
-            obj.AddField("max_gem_credits", maxSpawnGems.value.ToString());
-            obj.AddField("max_cards_in_hand", maxCardsInHand.text);
-            obj.AddField("draw_cards_per_round", string.Join(",", drawCardsPerRound.elements));
-            obj.AddField("cards_at_start", cardStartAmount.text);
-            obj.AddField("skybox", skybox);
+            mapJson.AddField("build_credtis_per_round", string.Join(",",buildCreditsPerRound.elements));
+            mapJson.AddField("max_gem_credits", maxSpawnGems.value.ToString());
+            mapJson.AddField("max_cards_in_hand", maxCardsInHand.text);
+            mapJson.AddField("draw_cards_per_round", string.Join(",", drawCardsPerRound.elements));
+            mapJson.AddField("cards_at_start", cardStartAmount.text);
+            mapJson.AddField("skybox", skybox);
 
             JSONObject objects_field = new JSONObject(JSONObject.Type.ARRAY);
-            obj.AddField("objects", objects_field);
+            mapJson.AddField("objects", objects_field);
 
             foreach (MapObject map_object in mapObjectParent.GetComponentsInChildren<MapObject>())
             {
@@ -630,7 +630,7 @@ public class MapEditorController : MonoBehaviour
             }
 
             JSONObject platforms_field = new JSONObject(JSONObject.Type.ARRAY);
-            obj.AddField("platforms", platforms_field);
+            mapJson.AddField("platforms", platforms_field);
 
             foreach (EditorPlatform platform in platforms)
             {
@@ -728,8 +728,8 @@ public class MapEditorController : MonoBehaviour
             }
 
             // The height and colour maps are stored as base64-encoded PNG images inside the JSON.
-            obj.AddField("map", System.Convert.ToBase64String(detailedMap.heightmap.EncodeToPNG()));
-            obj.AddField("color_map", System.Convert.ToBase64String(detailedMap.colormap.EncodeToPNG()));
+            mapJson.AddField("map", System.Convert.ToBase64String(detailedMap.heightmap.EncodeToPNG()));
+            mapJson.AddField("color_map", System.Convert.ToBase64String(detailedMap.colormap.EncodeToPNG()));
 
 
 
@@ -738,7 +738,7 @@ public class MapEditorController : MonoBehaviour
                 Directory.CreateDirectory(map_dir);
             }
 
-            content = obj.Print(true);
+            content = mapJson.Print(true);
             filename = map_dir + "/" + editMapNameField.text + ".map";
 
         } else if (mapEditorMode == MapEditorMode.CAMPAIGN) {
@@ -864,55 +864,55 @@ public class MapEditorController : MonoBehaviour
 
         // A file that isn't a JSON object falls through to the older tab-separated row format
         // below.
-        JSONObject obj = new JSONObject(is_code ? map : File.ReadAllText(map));
+        JSONObject mapJson = new JSONObject(is_code ? map : File.ReadAllText(map));
 
         string base64Image = "";
 
-        if (obj.type == JSONObject.Type.OBJECT)
+        if (mapJson.type == JSONObject.Type.OBJECT)
         {
-            obj.GetField(out mapname, "name", mapname);
+            mapJson.GetField(out mapname, "name", mapname);
             // A missing width falls back to 21. A missing height or border keeps the values
             // currently held.
-            obj.GetField(out width, "width", 21);
-            obj.GetField(out height, "height", height);
-            obj.GetField(out border, "border", border);
+            mapJson.GetField(out width, "width", 21);
+            mapJson.GetField(out height, "height", height);
+            mapJson.GetField(out border, "border", border);
 
             string str = "";
 
-            obj.GetField(out str, "max_energy", "1000");
-            maxEnergy.text = str.ToString();
+            mapJson.GetField(out str, "max_energy", "1000");
+            maxEnergy.text = str;
 
-            obj.GetField(out str, "energy_per_round", "200");
-            energyPerRound.text = str.ToString();
+            mapJson.GetField(out str, "energy_per_round", "200");
+            energyPerRound.text = str;
 
             
-            obj.GetField(out str, "max_build_credits", "5");
-            maxBuildCredits.text = str.ToString();
+            mapJson.GetField(out str, "max_build_credits", "5");
+            maxBuildCredits.text = str;
 
-            obj.GetField(out str, "build_credtis_per_round", "5,4,3,2,1");
+            mapJson.GetField(out str, "build_credtis_per_round", "5,4,3,2,1");
             buildCreditsPerRound.SetData( str.Split(','));
 
-            obj.GetField(out str, "max_gem_credits", "10");
+            mapJson.GetField(out str, "max_gem_credits", "10");
             // int.Parse throws on a fractional string. This field is saved from a float slider
             // value.
             maxSpawnGems.value = int.Parse(str);
 
-            obj.GetField(out str, "cards_at_start", "6");
-            cardStartAmount.text = str.ToString();
+            mapJson.GetField(out str, "cards_at_start", "6");
+            cardStartAmount.text = str;
 
-            obj.GetField(out str, "max_cards_in_hand", "8");
-            maxCardsInHand.text = str.ToString();
+            mapJson.GetField(out str, "max_cards_in_hand", "8");
+            maxCardsInHand.text = str;
 
-            obj.GetField(out str, "draw_cards_per_round", "1");
+            mapJson.GetField(out str, "draw_cards_per_round", "1");
             drawCardsPerRound.SetData(str.Split(','));
 
-            obj.GetField(out skybox, "skybox", 1);
+            mapJson.GetField(out skybox, "skybox", 1);
             setSkybox(skybox);
 
             GenerateMap();
 
-            JSONObject platforms = obj.GetField("platforms");
-            foreach (string platform_key in platforms.keys)
+            JSONObject platforms_field = mapJson.GetField("platforms");
+            foreach (string platform_key in platforms_field.keys)
             {
                 string[] platform_coords = platform_key.Split(',');
 
@@ -923,10 +923,10 @@ public class MapEditorController : MonoBehaviour
                     // only matches while the map holder sits at the origin.
                     Vector2 platform_pos = new Vector2(int.Parse(platform_coords[0]), int.Parse(platform_coords[1]));
 
-                    platforms.GetField(out string platform_value, platform_key, "UB");
+                    platforms_field.GetField(out string platform_value, platform_key, "UB");
 
 
-                    foreach (EditorPlatform platform in this.platforms)
+                    foreach (EditorPlatform platform in platforms)
                     {
                         if (platform.transform.position.x == platform_pos.x && platform.transform.position.z == platform_pos.y)
                         {
@@ -936,7 +936,7 @@ public class MapEditorController : MonoBehaviour
                 }
             }
             
-            JSONObject object_array = obj.GetField("objects");
+            JSONObject object_array = mapJson.GetField("objects");
             if (object_array != null)
             {
 
@@ -947,16 +947,16 @@ public class MapEditorController : MonoBehaviour
                     // Both '.' and ',' are turned into the current culture's decimal separator, so
                     // float.Parse reads files written under either culture. Spaces separate the
                     // tokens.
-                    string[] s = value.Replace(".", System.Globalization.NumberFormatInfo.CurrentInfo.NumberDecimalSeparator).Replace(",", System.Globalization.NumberFormatInfo.CurrentInfo.NumberDecimalSeparator).Split(' ');
+                    string[] tokens = value.Replace(".", System.Globalization.NumberFormatInfo.CurrentInfo.NumberDecimalSeparator).Replace(",", System.Globalization.NumberFormatInfo.CurrentInfo.NumberDecimalSeparator).Split(' ');
                     Color color = Color.white;
 
-                    if (s.Length > 6)
+                    if (tokens.Length > 6)
                     {
-                        ColorUtility.TryParseHtmlString("#" + s[6], out color);
+                        ColorUtility.TryParseHtmlString("#" + tokens[6], out color);
                     }
 
-                    StartCoroutine(MapObjects.current.SpawnObject(key, new Vector3(float.Parse(s[0]), float.Parse(s[1]), float.Parse(s[2])),
-                                                                        new Vector3(float.Parse(s[3]), float.Parse(s[4]), float.Parse(s[5])),
+                    StartCoroutine(MapObjects.current.SpawnObject(key, new Vector3(float.Parse(tokens[0]), float.Parse(tokens[1]), float.Parse(tokens[2])),
+                                                                        new Vector3(float.Parse(tokens[3]), float.Parse(tokens[4]), float.Parse(tokens[5])),
                                                                         color));
                     // Waiting one frame per object spreads the spawning of large object lists
                     // across frames.
@@ -965,7 +965,7 @@ public class MapEditorController : MonoBehaviour
             }
 
 
-            obj.GetField(out base64Image, "map", "");
+            mapJson.GetField(out base64Image, "map", "");
             if (base64Image.Length > 0)
             {
                 detailedMap.heightmap = new Texture2D(1, 1);
@@ -977,7 +977,7 @@ public class MapEditorController : MonoBehaviour
                 detailedMap.heightmap = new Texture2D(1, 1);
             }
 
-            obj.GetField(out base64Image, "color_map", "");
+            mapJson.GetField(out base64Image, "color_map", "");
             if (base64Image.Length > 0)
             {
                 detailedMap.colormap = new Texture2D(1, 1);
@@ -1104,21 +1104,21 @@ public class MapEditorController : MonoBehaviour
                 string mapname = file.Substring((map_dir + "/").Length);
                 mapname = mapname.Substring(0, mapname.Length - 4);
 
-                GameObject loadedMap = Instantiate(mapEntryToLoad, mapEntryList);
-                loadedMap.GetComponentInChildren<Text>().text = mapname;
+                GameObject mapEntry = Instantiate(mapEntryToLoad, mapEntryList);
+                mapEntry.GetComponentInChildren<Text>().text = mapname;
 
                 // Button index 0 loads the entry and index 1 deletes it, which relies on the order
                 // of the buttons in the prefab.
-                loadedMap.GetComponentsInChildren<Button>()[0].onClick.AddListener(delegate
+                mapEntry.GetComponentsInChildren<Button>()[0].onClick.AddListener(delegate
                 {
                     StartCoroutine(loadMap(file));
                 });
 
-                loadedMap.GetComponentsInChildren<Button>()[1].onClick.AddListener(delegate
+                mapEntry.GetComponentsInChildren<Button>()[1].onClick.AddListener(delegate
                 {
                     showDeleteConfirmDialog(file);
                 });
-                StartCoroutine(loadedMap.GetComponent<MapEntry>().LoadMapPreview_IE(file));
+                StartCoroutine(mapEntry.GetComponent<MapEntry>().LoadMapPreview_IE(file));
             }
 
             string[] campaignFiles = Directory.GetFiles(campaign_dir, "*.campaign", SearchOption.TopDirectoryOnly);
@@ -1128,20 +1128,20 @@ public class MapEditorController : MonoBehaviour
                 // The nine characters removed here are the length of ".campaign".
                 campaign_name = campaign_name.Substring(0, campaign_name.Length - 9);
 
-                GameObject loadedCampaign = Instantiate(campaignEntryToLoad, campaignEntryList);
-                loadedCampaign.GetComponentInChildren<Text>().text = campaign_name;
+                GameObject campaignEntry = Instantiate(campaignEntryToLoad, campaignEntryList);
+                campaignEntry.GetComponentInChildren<Text>().text = campaign_name;
 
-                loadedCampaign.GetComponentsInChildren<Button>()[0].onClick.AddListener(delegate
+                campaignEntry.GetComponentsInChildren<Button>()[0].onClick.AddListener(delegate
                 {
                     loadCampaign(file);
                 });
 
-                loadedCampaign.GetComponentsInChildren<Button>()[1].onClick.AddListener(delegate
+                campaignEntry.GetComponentsInChildren<Button>()[1].onClick.AddListener(delegate
                 {
                     showDeleteConfirmDialog(file);
                 });
 
-                StartCoroutine(loadedCampaign.GetComponent<CampaignEntry>().LoadCampaignPreview_IE(file));
+                StartCoroutine(campaignEntry.GetComponent<CampaignEntry>().LoadCampaignPreview_IE(file));
             }
         }
     }
@@ -1151,28 +1151,28 @@ public class MapEditorController : MonoBehaviour
         deletePanel.gameObject.SetActive(false);
     }
 
-    public void showDeleteConfirmDialog(string map)
+    public void showDeleteConfirmDialog(string file)
     {
         hideAllPanels();
-        map_to_delete = map;
+        file_to_delete = file;
         deletePanel.gameObject.SetActive(true);
 
-        string map_name = Path.GetFileName(map_to_delete);
-        if (map_name.EndsWith(".map"))
+        string file_name = Path.GetFileName(file_to_delete);
+        if (file_name.EndsWith(".map"))
         {
-            map_name = map_name.Substring(0, map_name.Length - 4);
+            file_name = file_name.Substring(0, file_name.Length - 4);
         }
-        else if (map_name.EndsWith(".campaign"))
+        else if (file_name.EndsWith(".campaign"))
         {
-            map_name = map_name.Substring(0, map_name.Length - 9);
+            file_name = file_name.Substring(0, file_name.Length - 9);
         }
 
-        deletePanel.GetComponentInChildren<Text>().text = string.Format(Translator.getTranslation("canvas.deletepanel.text"), map_name);
+        deletePanel.GetComponentInChildren<Text>().text = string.Format(Translator.getTranslation("canvas.deletepanel.text"), file_name);
     }
 
     public void ConfirmDelete()
     {
-        File.Delete(map_to_delete);
+        File.Delete(file_to_delete);
         hideDeleteConfirmDialog();
     }
 
@@ -1204,7 +1204,7 @@ public class MapEditorController : MonoBehaviour
             platform.UpdateBlock();
         }
 
-        foreach (Transform map_object in mapObjectParent.transform)
+        foreach (Transform map_object in mapObjectParent)
         {
             GameObject.Destroy(map_object.gameObject);
         }
@@ -1627,9 +1627,9 @@ public class MapEditorController : MonoBehaviour
             Destroy(map_object.gameObject);
         }
 
-        foreach (Transform map_entry in mapHolder)
+        foreach (Transform child in mapHolder)
         {
-            Destroy(map_entry.gameObject);
+            Destroy(child.gameObject);
         }
         platforms.Clear();
 
@@ -1643,7 +1643,7 @@ public class MapEditorController : MonoBehaviour
         UpdateSettingsPanel();
 
         useTerrainTool();
-        borderPreview.transform.localScale = new Vector3((width / 10f + border / 10f), 0, (height / 10f + border / 10f));
+        borderPreview.localScale = new Vector3((width / 10f + border / 10f), 0, (height / 10f + border / 10f));
         nextButton.gameObject.SetActive(true);
         previousButton.gameObject.SetActive(true);
 
@@ -1676,7 +1676,7 @@ public class MapEditorController : MonoBehaviour
             {
                 // The dropdown index maps to a card id. Only heroes and monsters are listed, so
                 // the index and the id differ.
-                this.monsterIdMapping.Add(monsterSelect.options.Count, id_card.Key);
+                monsterIdMapping.Add(monsterSelect.options.Count, id_card.Key);
                 monsterSelect.options.Add(new Dropdown.OptionData(id_card.Value.CardName, id_card.Value.MonsterImage));
                 monsterForDeck.options.Add(new Dropdown.OptionData(id_card.Value.CardName, id_card.Value.MonsterImage));
             }
@@ -1697,11 +1697,11 @@ public class MapEditorController : MonoBehaviour
         {
             // Campaign-embedded maps that have no local file still appear, so the level points
             // that reference them can be selected.
-            if (mapSelect.options.FindIndex(new System.Predicate<Dropdown.OptionData>((Dropdown.OptionData option) =>
+            if (mapSelect.options.FindIndex((Dropdown.OptionData option) =>
             {
                 return option.text == campaignMap.name;
 
-            })) < 0) {
+            }) < 0) {
                 mapSelect.options.Add(new Dropdown.OptionData(campaignMap.name));
             }
             
@@ -1754,17 +1754,17 @@ public class MapEditorController : MonoBehaviour
 
             // FindIndex returns -1 when nothing matches. That value goes straight into the
             // dropdown.
-            worldBranchSelect.value = worldBranchSelect.options.FindIndex(new System.Predicate<Dropdown.OptionData>((Dropdown.OptionData option) =>
+            worldBranchSelect.value = worldBranchSelect.options.FindIndex((Dropdown.OptionData option) =>
             {
                 return option.text == splits[0];
 
-            }));
+            });
 
-            branchLevelSelect.value = branchLevelSelect.options.FindIndex(new System.Predicate<Dropdown.OptionData>((Dropdown.OptionData option) =>
+            branchLevelSelect.value = branchLevelSelect.options.FindIndex((Dropdown.OptionData option) =>
             {
                 return option.text == splits[1];
 
-            }));
+            });
 
         }
         else
@@ -1779,10 +1779,10 @@ public class MapEditorController : MonoBehaviour
         intelligenceField.text = selectedPreviewButton.intelligence.ToString();
 
         if (selectedPreviewButton.mapname.Length > 0) {
-            mapSelect.value = mapSelect.options.FindIndex(new System.Predicate<Dropdown.OptionData>((Dropdown.OptionData option) =>
+            mapSelect.value = mapSelect.options.FindIndex((Dropdown.OptionData option) =>
             {
                 return option.text == selectedPreviewButton.mapname;
-            }));
+            });
         } else {
             mapSelect.value = 0;
         }
@@ -1949,12 +1949,9 @@ public class MapEditorController : MonoBehaviour
 
     public void loadCampaign(string campaign, bool is_code = false)
     {
-        string campaignName = "";
         original_file_name = "";
         if (!is_code)
         {
-            campaignName = campaign.Substring((campaign_dir + "/").Length);
-            campaignName = campaignName.Substring(0, campaignName.Length - 9);
             original_file_name = campaign;
         }
 
@@ -2008,12 +2005,12 @@ public class MapEditorController : MonoBehaviour
 
     public void AddCardToLevel()
     {
-        int key = monsterIdMapping[monsterForDeck.value];
+        int cardId = monsterIdMapping[monsterForDeck.value];
         foreach ( string card_entry in selectedPreviewButton.cards.Split(','))
         {
             // Each card id appears at most once per deck, so adding an id that is already present
             // does nothing.
-            if (card_entry.StartsWith(key + "x"))
+            if (card_entry.StartsWith(cardId + "x"))
             {
                 return;
             }
@@ -2026,7 +2023,7 @@ public class MapEditorController : MonoBehaviour
             card_string += ",";
         }
 
-        card_string += key + "x" + int.Parse(monsterForDeckAmount.text);
+        card_string += cardId + "x" + int.Parse(monsterForDeckAmount.text);
 
         selectedPreviewButton.cards += card_string;
         UpdateLevelCards();

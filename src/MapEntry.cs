@@ -88,13 +88,12 @@ public class MapEntry : MonoBehaviour
         int height = (int)(highest.y + Mathf.Abs(lowest.y)) + 1;
 
         Texture2D mini_map = new Texture2D(width, height, TextureFormat.ARGB32, false);
-        // Clears every pixel to transparent so cells without a platform show nothing; y walks
-        // columns and x rows here.
-        for (int y = 0; y < width; y++)
+        // Clears every pixel to transparent so cells without a platform show nothing.
+        for (int x = 0; x < width; x++)
         {
-            for (int x = 0; x < height; x++)
+            for (int y = 0; y < height; y++)
             {
-                mini_map.SetPixel(y, x, new Color(0, 0, 0, 0));
+                mini_map.SetPixel(x, y, new Color(0, 0, 0, 0));
             }
         }
 

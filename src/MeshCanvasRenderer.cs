@@ -44,11 +44,11 @@ public class MeshCanvasRenderer : MonoBehaviour
         Color32[] pixels = cardTexture.GetPixels32();
         // The corner pixel is taken as background; every pixel of exactly that colour becomes
         // transparent, including any matching pixels on the model.
-        Color32 _color = pixels[0];
+        Color32 background = pixels[0];
 
         for (int i = 0; i < pixels.Length; i++)
         {
-            if (pixels[i].Equals(_color))
+            if (pixels[i].Equals(background))
             {
                 pixels[i] = new Color32();
             }
@@ -60,8 +60,8 @@ public class MeshCanvasRenderer : MonoBehaviour
         GetComponent<Image>().sprite = Sprite.Create(cardTexture, new Rect(0, 0, cardTexture.width, cardTexture.height), new Vector2(0.5f, 0.5f));
 
         // The temporaries are removed immediately since the sprite already holds the pixels.
-        DestroyImmediate(renderClone.gameObject);
-        DestroyImmediate(renderCamera.gameObject);
+        DestroyImmediate(renderClone);
+        DestroyImmediate(renderCamera);
         DestroyImmediate(texture);
     }
 }
