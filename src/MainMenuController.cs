@@ -77,7 +77,7 @@ public class MainMenuController : MonoBehaviour
             username_field.gameObject.SetActive(false);
             logged_in_text.gameObject.SetActive(true);
             // The stored user id must parse as an unsigned 64-bit Steam ID, or this throws.
-            profileImage.sprite = SteamToggle.GetSteamSpriteAsTexture2D(UInt64.Parse(Userdata.current.userid));
+            profileImage.sprite = SteamToggle.GetSteamSprite(UInt64.Parse(Userdata.current.userid));
         }
         else
         {

@@ -25,8 +25,8 @@ public class RangeMarker : MonoBehaviour
         foreach (Transform child in transform)
             if (child.gameObject != markerBarrier)
                 Destroy(child.gameObject);
-        // Uses calculatione, not midPointCircleDraw, to get the ring of cells at distance range.
-        List<Vector2> points = calculatione(range);
+        // Uses calculateRing, not midPointCircleDraw, to get the ring of cells at distance range.
+        List<Vector2> points = calculateRing(range);
 
         foreach (Vector2 point in points)
         {
@@ -50,8 +50,7 @@ public class RangeMarker : MonoBehaviour
                         // y is zeroed to keep it upright.
                         var dir = new Vector3(point.x, 0, point.y) - go.transform.localPosition;
                         dir.y = 0;
-                        var rot = Quaternion.LookRotation(dir);
-                        go.transform.rotation = rot;
+                        go.transform.rotation = Quaternion.LookRotation(dir);
                     }
                 }
             }
@@ -126,7 +125,7 @@ public class RangeMarker : MonoBehaviour
     /// Returns every cell whose distance from the origin is exactly r or lies strictly between r -
     /// 1 and r, e.g. r 2 includes (1,1) at 1.41 and (2,0) at 2.
     /// </summary>
-    public List<Vector2> calculatione(int r)
+    public List<Vector2> calculateRing(int r)
     {
         List<Vector2> points = new List<Vector2>();
 

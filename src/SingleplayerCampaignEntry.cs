@@ -89,42 +89,42 @@ public class SingleplayerCampaignEntry : MonoBehaviour
     /// </summary>
     public IEnumerator LoadCampaignPreview_IE(string file, bool is_code = false)
     {
-        string mapname = "";
+        string campaignName = "";
         if(!is_code) {
             filename = file.Substring(file.LastIndexOfAny(new[] { '\\', '/' }) + 1);
             // Strips a nine-character suffix from the file name.
             filename = filename.Substring(0, filename.Length - 9);
-            mapname = filename;
+            campaignName = filename;
         }
 
         JSONObject myData = new JSONObject(is_code ? file : File.ReadAllText(file));
 
         this.campaignImage.enabled = false;
-        Texture2D campaignImage = new Texture2D(1, 1);
+        Texture2D texture = new Texture2D(1, 1);
         yield return new WaitForFixedUpdate();
 
         // A malformed campaign still gets a sprite: the 1x1 blank texture and default title.
         try
         {
-            myData.GetField(out mapname, "CampaignName", mapname);
+            myData.GetField(out campaignName, "CampaignName", campaignName);
             levelsAvailable = myData.GetField("worlds").list.Count;
             try
             {
                 // A missing or invalid embedded image is ignored, leaving the blank texture.
-                ImageConversion.LoadImage(campaignImage, Convert.FromBase64String(myData.GetField("CampaignImage").str));
+                ImageConversion.LoadImage(texture, Convert.FromBase64String(myData.GetField("CampaignImage").str));
             }
             catch { }
-            campaignImage.Apply();
-            campaignImage.filterMode = FilterMode.Point;
+            texture.Apply();
+            texture.filterMode = FilterMode.Point;
         }
         catch { }
-        this.campaignImage.sprite = Sprite.Create(campaignImage, new Rect(0, 0, campaignImage.width, campaignImage.height), new Vector2(0.5f, 0.5f));
+        this.campaignImage.sprite = Sprite.Create(texture, new Rect(0, 0, texture.width, texture.height), new Vector2(0.5f, 0.5f));
 
         yield return new WaitForFixedUpdate();
-        campaignImage.Apply();
+        texture.Apply();
         yield return new WaitForFixedUpdate();
 
-        campaignTitle.text = mapname;
+        campaignTitle.text = campaignName;
         this.campaignImage.enabled = true;
 
         UpdateDisplay();

@@ -33,7 +33,7 @@ public class SingleplayerManager : MonoBehaviour
     public Transform changeCampaignButton;
     public Text campaignName;
 
-    public INIParser campaignFile;
+    public INIParser progressFile;
 
     private string campaign_dir = "campaign";
     public string selectedWorldProgress = "";
@@ -60,8 +60,8 @@ public class SingleplayerManager : MonoBehaviour
         if (!Directory.Exists(campaign_dir))
             Directory.CreateDirectory(campaign_dir);
 
-        campaignFile = new INIParser();
-        campaignFile.Open(campaign_dir + "/progress.ini");
+        progressFile = new INIParser();
+        progressFile.Open(campaign_dir + "/progress.ini");
 
         // Progress is synced from the server before any campaign list is built; DisplayCampaigns
         // runs only after the download succeeds.
@@ -80,7 +80,7 @@ public class SingleplayerManager : MonoBehaviour
                 spCampaignEntry.GetComponentInChildren<Button>().onClick.AddListener(() => {
                     // Default campaigns read progress only from the "cloud" section under their
                     // identifier.
-                    selectedWorldProgress = campaignFile.ReadValue("cloud", entry.identifier, "");
+                    selectedWorldProgress = progressFile.ReadValue("cloud", entry.identifier, "");
                     loadStateIdentifier = entry.identifier;
                     customCampaignPath = "";
                     DisplayCampaign(entry.campaignFile.text, false);
@@ -104,7 +104,7 @@ public class SingleplayerManager : MonoBehaviour
                 string filename = file.Substring(campaign_dir.Length + 1);
                 filename = filename.Substring(0, filename.Length - 9);
                 // An entry in "mapping" means the campaign has a cloud save slot.
-                spCampaignEntry.setUploadState(campaignFile.ReadValue("mapping", filename, "").Length > 0);
+                spCampaignEntry.setUploadState(progressFile.ReadValue("mapping", filename, "").Length > 0);
                 spCampaignEntry.GetComponentInChildren<Button>().onClick.AddListener(() => {
                     selectedWorldProgress = getCustomCampaignProgress(filename);
                     loadStateIdentifier = "";
@@ -152,12 +152,12 @@ public class SingleplayerManager : MonoBehaviour
         {
             // Copies the loop index so each listener keeps its own world instead of sharing the
             // final value of i.
-            int c = i;
+            int worldIndex = i;
 
             GameObject gO = Instantiate (worldSelector, worldSelectorParent);
             gO.GetComponentInChildren<Text>().text = campaignData.campaignWorlds[i].WorldName;
             gO.GetComponent<Button>().onClick.AddListener(() => {
-                currentWorld = c;
+                currentWorld = worldIndex;
                 DisplayWorld();
             });
         }
@@ -254,15 +254,15 @@ public class SingleplayerManager : MonoBehaviour
             {
                 // The server copy replaces the local mapping and cloud sections; "local" is kept,
                 // so offline progress for custom campaigns survives.
-                campaignFile.SectionDelete ("mapping");
-                campaignFile.SectionDelete ("cloud");
+                progressFile.SectionDelete ("mapping");
+                progressFile.SectionDelete ("cloud");
 
                 foreach (string str in www.downloadHandler.text.Split('\n'))
                 {
                     if (str.Length > 0)
                     {
                         // Format is: identifier=data
-                        campaignFile.WriteValue("cloud", str.Split('=')[0], str.Split('=')[1]);
+                        progressFile.WriteValue("cloud", str.Split('=')[0], str.Split('=')[1]);
                     }
                 }
 
@@ -270,7 +270,7 @@ public class SingleplayerManager : MonoBehaviour
                 // together.
                 yield return LoadCustomCampaingBackup();
 
-                campaignFile.PerformFlush();
+                progressFile.PerformFlush();
 
                 yield return new WaitForEndOfFrame();
 
@@ -308,9 +308,9 @@ public class SingleplayerManager : MonoBehaviour
                     {
                         // Format is: identifier=filename=progress
 
-                        campaignFile.WriteValue("cloud", str.Split('=')[0], str.Split('=')[2]);
-                        campaignFile.WriteValue("local", str.Split('=')[1], str.Split('=')[2]);
-                        campaignFile.WriteValue("mapping", str.Split('=')[1], str.Split('=')[0]);
+                        progressFile.WriteValue("cloud", str.Split('=')[0], str.Split('=')[2]);
+                        progressFile.WriteValue("local", str.Split('=')[1], str.Split('=')[2]);
+                        progressFile.WriteValue("mapping", str.Split('=')[1], str.Split('=')[0]);
                     }
                 }
             }
@@ -321,7 +321,7 @@ public class SingleplayerManager : MonoBehaviour
     {
         CampaignData campaign = CampaignData.FromJSON(data);
 
-        string progress = campaignFile.ReadValue ("cloud", identifier, "");
+        string progress = progressFile.ReadValue ("cloud", identifier, "");
         int totalSteps = 0;
 
         List<int> worldsFinished = new List<int>();
@@ -342,7 +342,7 @@ public class SingleplayerManager : MonoBehaviour
         // Each progress entry counts as one finished level, for example 6 entries over 24 points
         // gives 25. With no points at all, totalSteps is 0 and the float division gives NaN or
         // infinity before the int cast.
-        campaignEntry.percentageComplete = (int)(((float)progress.Split(new char[] { ' ' }, StringSplitOptions.RemoveEmptyEntries).Length / (float)totalSteps) * 100.0f);
+        campaignEntry.percentageComplete = (int)(((float)progress.Split(new char[] { ' ' }, StringSplitOptions.RemoveEmptyEntries).Length / totalSteps) * 100.0f);
         // This value is the number of worlds that have at least one entry, not a count of levels.
         campaignEntry.levelsCompleted = worldsFinished.Count;
     }
@@ -372,7 +372,7 @@ public class SingleplayerManager : MonoBehaviour
         // Skipped with no points, so the percentage keeps its previous value instead of dividing
         // by zero.
         if (totalSteps > 0) {
-            campaignEntry.percentageComplete = (int)(((float)progress.Split(new char[] { ' ' }, StringSplitOptions.RemoveEmptyEntries).Length / (float)totalSteps) * 100.0f);
+            campaignEntry.percentageComplete = (int)(((float)progress.Split(new char[] { ' ' }, StringSplitOptions.RemoveEmptyEntries).Length / totalSteps) * 100.0f);
         }
         campaignEntry.levelsCompleted = worldsFinished.Count;
     }
@@ -383,10 +383,10 @@ public class SingleplayerManager : MonoBehaviour
 
         // Mapped campaigns read progress from the cloud slot; unmapped ones read it from the local
         // section.
-        if (campaignFile.ReadValue("mapping", name, "").Length == 0) {
-            progress = campaignFile.ReadValue("local", name, "");
+        if (progressFile.ReadValue("mapping", name, "").Length == 0) {
+            progress = progressFile.ReadValue("local", name, "");
         } else {
-            progress = campaignFile.ReadValue("cloud", campaignFile.ReadValue("mapping", name, ""), "");
+            progress = progressFile.ReadValue("cloud", progressFile.ReadValue("mapping", name, ""), "");
         }
 
         return progress;
@@ -394,13 +394,13 @@ public class SingleplayerManager : MonoBehaviour
 
     public IEnumerator writeCustomCampaignProgress(string name, string progress)
     {
-        string save_slot = campaignFile.ReadValue("mapping", name, "");
+        string save_slot = progressFile.ReadValue("mapping", name, "");
         // Always saved locally first, then also uploaded when a slot is mapped. A mapped campaign's
         // progress is read from its cloud entry, so that entry is updated too.
-        campaignFile.WriteValue("local", name, progress);
+        progressFile.WriteValue("local", name, progress);
         if (save_slot.Length > 0)
-            campaignFile.WriteValue("cloud", save_slot, progress);
-        campaignFile.PerformFlush();
+            progressFile.WriteValue("cloud", save_slot, progress);
+        progressFile.PerformFlush();
 
         if (save_slot.Length > 0)
             yield return backupCustomCloudSave(Convert.ToInt32(save_slot), name, progress);
@@ -437,7 +437,7 @@ public class SingleplayerManager : MonoBehaviour
             yield return backupCustomCloudSave(0, filename, getCustomCampaignProgress(filename));
         } else
         {
-            string save_slot = campaignFile.ReadValue("mapping", filename, "");
+            string save_slot = progressFile.ReadValue("mapping", filename, "");
 
             if (save_slot.Length > 0)
             {
@@ -445,17 +445,17 @@ public class SingleplayerManager : MonoBehaviour
                 // the local mapping is removed.
                 yield return backupCustomCloudSave(Convert.ToInt32(save_slot), "", "");
 
-                campaignFile.KeyDelete("mapping", filename);
+                progressFile.KeyDelete("mapping", filename);
                 // Deletes a key named by the slot number; the mappings written above are keyed by
                 // filename.
-                campaignFile.KeyDelete("mapping", save_slot);
+                progressFile.KeyDelete("mapping", save_slot);
             }
         }
 
         yield return LoadCustomCampaingBackup();
         entry.setUploadState(enableCloudSave);
 
-        campaignFile.PerformFlush();
+        progressFile.PerformFlush();
 
         CustomSceneManager.HideLoadingScreen();
     }

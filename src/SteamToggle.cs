@@ -33,7 +33,7 @@ public class SteamToggle : MonoBehaviour
         return texture;
     }
 
-    public static Sprite GetSteamSpriteAsTexture2D(ulong steamId)
+    public static Sprite GetSteamSprite(ulong steamId)
     {
         Texture2D texture = GetSteamImageAsTexture2D(steamId);
         return texture == null ? null : Sprite.Create(texture, new Rect(0, 0, texture.width, texture.height), new Vector2(0.5f, 0.5f));

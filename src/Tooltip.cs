@@ -92,7 +92,7 @@ public class Tooltip : MonoBehaviour, IPointerEnterHandler, IPointerExitHandler
 
     public static int StringWidth(Text t, string message)
     {
-        int strLen = 0;
+        int width = 0;
         Font font = t.font;
         foreach (char c in message.ToCharArray())
         {
@@ -100,8 +100,8 @@ public class Tooltip : MonoBehaviour, IPointerEnterHandler, IPointerExitHandler
             // Glyphs must be in the font texture before GetCharacterInfo returns their advance.
             font.RequestCharactersInTexture(c.ToString(), t.fontSize, t.fontStyle);
             font.GetCharacterInfo(c, out info, t.fontSize);
-            strLen += info.advance;
+            width += info.advance;
         }
-        return strLen;
+        return width;
     }
 }
