@@ -4,7 +4,7 @@ using UnityEngine;
 using UnityEngine.SceneManagement;
 using Xunit;
 
-// The map editor's campaign jobs, run from the mapeditor scene's definition as the player runs them.
+// Campaign editing in the map editor, run from the mapeditor scene's definition as the player runs them.
 public class CampaignEditorTests
 {
     static MapEditorController Ed => MapEditorController.current;

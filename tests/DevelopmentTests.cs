@@ -3,15 +3,14 @@ using System.Linq;
 using UnityEngine;
 using Xunit;
 
-// The development preview's jobs, run from its scene definition as the player runs them.
+// The development preview, run from its scene definition as the player runs them.
 public class DevelopmentTests
 {
     static void Open()
     {
         Harness.Start();
         Directory.CreateDirectory("custom/heroes");
-        var tex = new Texture2D(8, 4);
-        File.WriteAllBytes("custom/heroes/red.png", tex.EncodeToPNG());
+        File.WriteAllBytes("custom/heroes/red.png", new Texture2D(8, 4).EncodeToPNG());
         Harness.Run("key Backslash");
         Harness.Frames(2);
     }

@@ -79,8 +79,8 @@ public class LobbyTests
         Send(server, "UpdateHostPacket {\"isHost\":false}", () => !Harness.Show("Canvas/Lobby").Contains("Start"));
         Send(server, "PlayerJoinedPacket " + Client(3, "Carol", 2), () => GameMenuController.userInfos.Length == 3);
         int sent = Seen("TeamChangePacket {");
-        string carol = Harness.Run("set " + Rows + "PlayerRow(Clone)#3/Team 0", "click " + Rows + "PlayerRow(Clone)#3/Colour", "set " + bob + "Team 1");
-        Assert.Contains("Colour is not interactable", carol);
+        string said = Harness.Run("set " + Rows + "PlayerRow(Clone)#3/Team 0", "click " + Rows + "PlayerRow(Clone)#3/Colour", "set " + bob + "Team 1");
+        Assert.Contains("Colour is not interactable", said);
         Harness.Frames(20);
         Assert.Equal(sent, Seen("TeamChangePacket {"));
     }

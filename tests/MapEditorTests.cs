@@ -4,7 +4,7 @@ using UnityEngine;
 using Xunit;
 using static Protocol;
 
-// The map editor's map jobs, run from the mapeditor scene's definition as the player runs them.
+// The map editor's map tools, run from the mapeditor scene's definition as the player runs them.
 public class MapEditorTests
 {
     static MapEditorController Ed => MapEditorController.current;

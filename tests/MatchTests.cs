@@ -38,7 +38,7 @@ public class MatchTests
 
     static bool Shown(float x, float y) { return MapManager.current.map_layout[new Vector2(x, y)].gameObject.activeSelf; }
 
-    static int Count(string text) { lock (Harness.ServerLog) return Harness.ServerLog.Count(l => l.Contains(text)); }
+    static int Seen(string text) { lock (Harness.ServerLog) return Harness.ServerLog.Count(l => l.Contains(text)); }
 
     [Fact]
     public void StartSwapsPanelsFillsTheOrderAndKeepsThePlayersBases()
@@ -76,11 +76,11 @@ public class MatchTests
         Assert.True(Harness.Until(() => Harness.ServerSaw("RequestNextTurnPacket")));
         Send(server, "PhaseChangePacket {\"phase\":2}", () => GameMenuController.current.currentPlayerPhase == Phases.PLAN_PHASE_1);
         Harness.Run("click Canvas/Game/Phases/EndAttack", "click Canvas/Game/Phases/EndPlanning");
-        Assert.True(Harness.Until(() => Count("RequestNextTurnPacket") == 2));
+        Assert.True(Harness.Until(() => Seen("RequestNextTurnPacket") == 2));
         Assert.Contains("EndTurn  [button disabled]", Harness.Show("Canvas/Game/Phases"));
         Send(server, "PhaseChangePacket {\"phase\":3}", () => Harness.Show("Canvas/Game/Phases").Contains("EndTurn  [button]"));
         Harness.Run("click Canvas/Game/Phases/EndTurn");
-        Assert.True(Harness.Until(() => Count("RequestNextTurnPacket") == 3));
+        Assert.True(Harness.Until(() => Seen("RequestNextTurnPacket") == 3));
     }
 
     [Fact]

@@ -3,7 +3,7 @@ using UnityEngine;
 using UnityEngine.SceneManagement;
 using Xunit;
 
-// The main menu's jobs, run from the menu scene's definition as the player runs them.
+// The main menu, run from the menu scene's definition as the player runs them.
 public class MenuTests
 {
     static bool Active(string path) { return GameObject.Find(path) != null; }

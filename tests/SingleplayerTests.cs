@@ -8,7 +8,7 @@ using UnityEngine.SceneManagement;
 using UnityEngine.UI;
 using Xunit;
 
-// The singleplayer scene's jobs: campaign list with progress, worlds, playing levels, completion and cloud slots.
+// The singleplayer scene: campaign list with progress, worlds, playing levels, completion and cloud slots.
 public class SingleplayerTests
 {
     const string Default = "Campaigns/DefaultCampaigns/Viewport/Content/CampaignEntry(Clone)";
@@ -16,7 +16,7 @@ public class SingleplayerTests
 
     static bool Active(string path) { try { Commands.Find(path); return true; } catch (System.ArgumentException) { return false; } }
     static string Scene() { return SceneManager.GetActiveScene().name; }
-    static int Saw(string text) { lock (Harness.ServerLog) return Harness.ServerLog.Count(l => l.Contains(text)); }
+    static int Seen(string text) { lock (Harness.ServerLog) return Harness.ServerLog.Count(l => l.Contains(text)); }
 
     // A custom campaign as the editor saves it: the default one with level 1.2 on an embedded map and with a deck.
     static void WriteCustom(string name)
@@ -169,22 +169,22 @@ public class SingleplayerTests
         Harness.Run("click ChangeCampaign", "click CustomTab");
         Play(Entry("My Tour"), 3);
         Assert.True(Harness.Until(() => master.Pending()));
-        master.AcceptTcpClient().GetStream().Write(Encoding.UTF8.GetBytes("busy\u0004"));
+        master.AcceptTcpClient().GetStream().Write(Encoding.UTF8.GetBytes("busy" + TcpSocket.packet_end_indicator));
         Assert.True(Harness.Until(() => !CustomSceneManager.current.loadingScreen.activeSelf));
         master.Stop();
         Harness.Run("click ChangeCampaign", "click DefaultTab", "click " + Default);
 
-        int asked = Saw("master:");
+        int asked = Seen("master:");
         Assert.DoesNotContain("error", Harness.Run("click Levels/LevelButton(Clone)", "click Enemy/Play"));
         Assert.True(Harness.Until(() => Scene() == "tutorial"));
-        Assert.Equal(asked, Saw("master:"));
+        Assert.Equal(asked, Seen("master:"));
     }
 
     [Fact]
     public void ACompletedCustomLevelIsAddedOnceAndACloudSlotIsUpdated()
     {
         var server = Harness.Server();
-        int posts = Saw("POST /mm/update_cloud_save.php");
+        int posts = Seen("POST /mm/update_cloud_save.php");
         Open();
         Harness.Run("click CustomTab");
         Play(Entry("My Tour"), 3);
@@ -199,16 +199,16 @@ public class SingleplayerTests
         Open(true);
         Harness.Run("click CustomTab");
         Assert.Contains("Completion  \"16 %\"", Harness.Show(Entry("My Tour")));
-        Assert.Equal(posts, Saw("POST /mm/update_cloud_save.php"));
+        Assert.Equal(posts, Seen("POST /mm/update_cloud_save.php"));
 
         Play(Entry("Cloud Tour"), 3);
         Assert.True(Harness.Until(() => Scene() == "game"));
         Harness.Frames(5);
         server.SendLine("CustomCampaignCompletePacket {}");
         server.SendLine("CustomCampaignCompletePacket {}");
-        Assert.True(Harness.Until(() => Saw("POST /mm/update_cloud_save.php") == posts + 1));
+        Assert.True(Harness.Until(() => Seen("POST /mm/update_cloud_save.php") == posts + 1));
         Harness.Until(() => false, 0.3f);
-        Assert.Equal(posts + 1, Saw("POST /mm/update_cloud_save.php"));
+        Assert.Equal(posts + 1, Seen("POST /mm/update_cloud_save.php"));
         Assert.Contains("Cloud Tour=1.1 1.2\n", File.ReadAllText("campaign/progress.ini"));
     }
 
@@ -217,7 +217,7 @@ public class SingleplayerTests
     {
         Open();
         Harness.Run("click CustomTab");
-        int posts = Saw("POST /mm/update_cloud_save.php");
+        int posts = Seen("POST /mm/update_cloud_save.php");
         string mine = Entry("My Tour"), cloud = Entry("Cloud Tour");
         Harness.Run("click " + mine + "/Cloud");
         Assert.True(Harness.Until(() => Active(mine + "/Cloud/InCloud")));
@@ -225,6 +225,6 @@ public class SingleplayerTests
         Harness.Run("click " + cloud + "/Cloud");
         Assert.True(Harness.Until(() => Active(cloud + "/Cloud/Upload")));
         Assert.False(Active(cloud + "/Cloud/InCloud"));
-        Assert.Equal(posts + 2, Saw("POST /mm/update_cloud_save.php"));
+        Assert.Equal(posts + 2, Seen("POST /mm/update_cloud_save.php"));
     }
 }

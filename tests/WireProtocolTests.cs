@@ -5,7 +5,7 @@ using System.Text;
 using UnityEngine;
 using Xunit;
 
-// The wire protocol every network job rests on: TcpSocket, Packet and PacketParser over a real loopback connection.
+// The wire protocol all networking rests on: TcpSocket, Packet and PacketParser over a real loopback connection.
 public class WireProtocolTests
 {
     static (TcpSocket client, TcpSocket server) Pair()

@@ -152,7 +152,7 @@ public class Commands
         for (int i = rest.IndexOf(' '); i > 0 && g == null; i = rest.IndexOf(' ', i + 1))
         {
             var found = TryFind(rest.Substring(0, i));
-            if (found != null && ((Component)found.GetComponent<InputField>() ?? (Component)found.GetComponent<Slider>() ?? (Component)found.GetComponent<Toggle>() ?? found.GetComponent<Dropdown>()) != null)
+            if (found != null && (found.GetComponent<InputField>() ?? found.GetComponent<Slider>() ?? (Component)found.GetComponent<Toggle>() ?? found.GetComponent<Dropdown>()) != null)
             {
                 g = found;
                 value = rest.Substring(i + 1);
@@ -178,28 +178,28 @@ public class Commands
         try { return Find(path); } catch (ArgumentException) { return null; }
     }
 
-    void Mouse(string[] a)
+    void Mouse(string[] words)
     {
-        Input.mousePosition = new Vector3(float.Parse(a[0], CultureInfo.InvariantCulture), float.Parse(a[1], CultureInfo.InvariantCulture), 0);
-        bool hold = a.Contains("hold");
-        if (a.Contains("release")) { Input.ReleaseMouse(0); Input.ReleaseMouse(1); }
-        if (a.Contains("left")) Input.PressMouse(0, hold);
-        if (a.Contains("right")) Input.PressMouse(1, hold);
+        Input.mousePosition = new Vector3(float.Parse(words[0], CultureInfo.InvariantCulture), float.Parse(words[1], CultureInfo.InvariantCulture), 0);
+        bool hold = words.Contains("hold");
+        if (words.Contains("release")) { Input.ReleaseMouse(0); Input.ReleaseMouse(1); }
+        if (words.Contains("left")) Input.PressMouse(0, hold);
+        if (words.Contains("right")) Input.PressMouse(1, hold);
     }
 
     /// <summary>call Type.method args: a public method of the active component of that type, as a button wired in a scene would call it.</summary>
     void Call(string rest)
     {
-        string[] a = rest.Split(' ', StringSplitOptions.RemoveEmptyEntries);
-        string[] tm = a[0].Split('.');
+        string[] words = rest.Split(' ', StringSplitOptions.RemoveEmptyEntries);
+        string[] typeAndMethod = words[0].Split('.');
         var target = Runtime.LiveObjects.Where(g => g.activeInHierarchy).SelectMany(g => g.GetComponents<MonoBehaviour>())
-            .FirstOrDefault(b => b.GetType().Name == tm[0]) ?? throw new ArgumentException("no active " + tm[0]);
+            .FirstOrDefault(b => b.GetType().Name == typeAndMethod[0]) ?? throw new ArgumentException("no active " + typeAndMethod[0]);
         var method = target.GetType().GetMethods(BindingFlags.Instance | BindingFlags.Public)
-            .FirstOrDefault(m => m.Name == tm[1] && m.GetParameters().Length >= a.Length - 1 && m.GetParameters().Count(p => !p.IsOptional) <= a.Length - 1)
-            ?? throw new ArgumentException(tm[0] + " has no public " + tm[1] + " taking " + (a.Length - 1) + " arguments");
+            .FirstOrDefault(m => m.Name == typeAndMethod[1] && m.GetParameters().Length >= words.Length - 1 && m.GetParameters().Count(p => !p.IsOptional) <= words.Length - 1)
+            ?? throw new ArgumentException(typeAndMethod[0] + " has no public " + typeAndMethod[1] + " taking " + (words.Length - 1) + " arguments");
         var ps = method.GetParameters();
         var values = new object[ps.Length];
-        for (int i = 0; i < ps.Length; i++) values[i] = i + 1 < a.Length ? Convert(a[i + 1], ps[i].ParameterType) : ps[i].DefaultValue;
+        for (int i = 0; i < ps.Length; i++) values[i] = i + 1 < words.Length ? Convert(words[i + 1], ps[i].ParameterType) : ps[i].DefaultValue;
         var result = method.Invoke(target, values);
         if (result is System.Collections.IEnumerator e) target.StartCoroutine(e);
     }

@@ -1,11 +1,10 @@
 // Stand-in for the engine's menu scene file, its card pack shop: the packs panel, the pack and card prefabs and the reveal panel.
 using UnityEngine;
-using UnityEngine.UI;
 using static Kit;
 
 public static partial class MenuScene
 {
-    static partial void BuildPacks(Transform canvas, MainMenuController menu)
+    static partial void BuildPacks(MainMenuController menu)
     {
         var panel = Obj("Packs", menu.transform).transform;
         var packs = panel.gameObject.AddComponent<PackManager>();

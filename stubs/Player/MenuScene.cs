@@ -91,10 +91,10 @@ public static partial class MenuScene
         Button("JoinButton", entry.transform, "Join");
         menu.serverEntryPrefab = entry.gameObject;
 
-        BuildPacks(canvas.transform, menu);
+        BuildPacks(menu);
     }
 
-    static partial void BuildPacks(Transform canvas, MainMenuController menu);
+    static partial void BuildPacks(MainMenuController menu);
 
     static void Tip(Button button, string text)
     {

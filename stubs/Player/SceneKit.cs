@@ -1,8 +1,6 @@
 // Stand-in for the engine's scene and prefab files: small builders that the C# scene definitions use for objects, UI and inspector wiring.
-using System;
 using System.Collections.Generic;
 using UnityEngine;
-using UnityEngine.SceneManagement;
 using UnityEngine.UI;
 
 public static class Kit

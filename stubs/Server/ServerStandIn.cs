@@ -161,9 +161,8 @@ public class ServerStandIn
             Write("master: " + Show(m));
             if (m.StartsWith("CreateMultiplayerServerPacket\n"))
             {
-                JsonElement pw;
                 using (JsonDocument doc = JsonDocument.Parse(m.Substring(m.IndexOf('\n') + 1)))
-                    password = doc.RootElement.TryGetProperty("password", out pw) && pw.ValueKind == JsonValueKind.String ? pw.GetString() : "";
+                    password = doc.RootElement.TryGetProperty("password", out JsonElement pw) && pw.ValueKind == JsonValueKind.String ? pw.GetString() : "";
                 Write("game server password is now " + (password.Length == 0 ? "none" : password));
             }
             if (!answered)
