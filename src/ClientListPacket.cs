@@ -34,7 +34,7 @@ public class ClientListPacket : SerializablePacket
     }
 
     /// <summary>
-    /// The whole lobby roster is sent at once; receivers replace their list, not merge it.
+    /// The whole lobby roster is sent at once.
     /// </summary>
     public List<Client> clients;
     public ClientListPacket(List<Client> clients)

@@ -56,9 +56,8 @@ public class MapEntry : MonoBehaviour
                     // transparent.
                     if (value != "UB" && value != "D")
                     {
-                        // Add throws on a duplicate position, which cannot arise from distinct
-                        // "x,y" keys with the same integers only if they differ textually, e.g.
-                        // "1,2" and "01,2".
+                        // Add throws on a duplicate position, such as from the keys "1,2" and
+                        // "01,2".
                         platforms.Add(pos, value);
                     }
                 }
