@@ -93,7 +93,7 @@ public static class Harness
         return port;
     }
 
-    /// <summary>The server stand-in on free ports, with its www replies; Start points the game's web service at it, UseMasterServer its master server.</summary>
+    /// <summary>The server stand-in on free ports, with its www replies; Start points the game's web service at it, and UseMasterServer points the master server at it.</summary>
     public static ServerStandIn Server()
     {
         if (server != null) return server;
