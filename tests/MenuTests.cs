@@ -104,8 +104,11 @@ public class MenuTests
     public void VolumesAreSavedOnQuit()
     {
         Harness.Start();
+        Harness.Run("click MainMenu/MapEditor", "click Pause", "click MainMenu");
         Harness.Run("click MainMenu/Settings", "set Settings/MusicVolume 0");
         Assert.Equal(0, Userdata.current.volume_music);
+        Harness.Run("click Settings/Back", "click MainMenu/Development");
+        Assert.Equal("development", SceneManager.GetActiveScene().name);
         Runtime.Shutdown();
         Assert.Contains("volume_music=0", File.ReadAllText("settings.ini"));
     }

@@ -9,7 +9,7 @@ public static partial class MenuScene
 {
     public static void Build()
     {
-        var userdata = Obj<Userdata>("Userdata");
+        Obj<Userdata>("Userdata");
         var network = Obj<NetworkController>("NetworkController");
         network.serverListUrl = Environment.GetEnvironmentVariable("GAME_SERVER_URL") ?? "http://127.0.0.1:8080/mm/";
         Obj<UnityMainThreadDispatcher>("MainThreadDispatcher");
@@ -36,7 +36,9 @@ public static partial class MenuScene
         Tip(Button("Multiplayer", main, "Multiplayer", menu, "showMutliplayerPanel"), "Play against others on a server");
         Tip(Button("Singleplayer", main, "Singleplayer", menu, "GotoSinglePlayer"), "Play the campaigns");
         Button("MapEditor", main, "Map Editor", menu, "GotoMapEditor");
-        Button("Development", main, "Development", scenes, "LoadScene", "development", true, true);
+        // This button and the volume sliders call the objects kept across scenes: on a return to the
+        // menu, this scene's Userdata and scene manager are duplicates that destroy themselves.
+        Button("Development", main, "Development").onClick.AddListener(() => CustomSceneManager.LoadScene("development", true, true));
 
         var multiplayer = Obj("Multiplayer", menu.transform).transform;
         menu.multiplayerPanel = multiplayer;
@@ -65,9 +67,9 @@ public static partial class MenuScene
 
         var settings = Obj("Settings", menu.transform).transform;
         var music = Slider("MusicVolume", settings, 0, 1, 1);
-        music.onValueChanged.AddPersistentListener(userdata, "setMusicVolume", music);
+        music.onValueChanged.AddListener(_ => Userdata.current.setMusicVolume(music));
         var sound = Slider("SoundVolume", settings, 0, 1, 1);
-        sound.onValueChanged.AddPersistentListener(userdata, "setSoundVolume", sound);
+        sound.onValueChanged.AddListener(_ => Userdata.current.setSoundVolume(sound));
         Button("Back", settings, "Back", menu, "showPanel", main);
         Button("Settings", main, "Settings", menu, "showPanel", settings);
         Button("Exit", main, "Exit", menu, "ExitApplication");
